@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PlaySoundOnEnable : MonoBehaviour
+{
+    private void OnEnable()
+    {
+        SoundManager.PlayWoopAreas();
+    }
+}
