@@ -418,6 +418,21 @@ public class Laboratorio : Edificios
 		recursoParaReclamar = false;
 		SoundManager.ClaimGeneral_Play();
 	}
+	// Boton botonViajeTemporal: viaje a 2020
+	public void ViajeTemporal()
+	{
+		recursosScript.temporitaActual -= recursosScript.temporitaNecesariaViaje;
+		recursosScript.viajesActual++;
+		FindObjectOfType<SaveData>().Guardar();
+		objetivosScript.TerminarObjetivoActivo(10, 0);
+		CerrarLaboratorio();
+		StartCoroutine(CargarNivel2020());
+	}
+	IEnumerator CargarNivel2020()
+	{
+		yield return new WaitForSeconds(0.5f);
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Nivel2020");
+	}
 	public void CerrarLaboratorio()
 	{
 		CerrarVentana();

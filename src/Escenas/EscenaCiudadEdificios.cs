@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class EscenaCiudad
+{
+    void ConstruirEdificios() { }
+    void ConectarEdificios() { }
+}

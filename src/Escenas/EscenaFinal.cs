@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static class EscenaFinal
+{
+    public static void Construir() { }
+}

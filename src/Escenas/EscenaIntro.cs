@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static class EscenaIntro
+{
+    public static void Construir() { }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+// El jugador de consola: lee una orden por línea, la hace como un usuario la haría en Unity, deja correr el juego
+// un momento y cuenta lo que el juego registró.
+public class Jugador
+{
+    public const float PausaTrasOrden = 0.5f;
+
+    // Hace una orden y devuelve lo que hay que mostrar.
+    public string Ejecutar(string linea)
+    {
+        var partes = linea.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (partes.Length == 0) return "";
+        string arg = partes.Length > 1 ? partes[1].Trim() : "";
+        var salida = new StringBuilder();
+        switch (partes[0].ToLowerInvariant())
+        {
+            case "pantalla": salida.Append(Pantalla()); break;
+            case "clic": salida.AppendLine(Clic(arg)); break;
+            case "tocar": salida.AppendLine(Tocar(arg)); break;
+            case "tecla":
+                if (Enum.TryParse(arg, true, out KeyCode tecla)) Input.Press(tecla);
+                else salida.AppendLine("No conozco la tecla " + arg);
+                break;
+            case "raton": Input.Press(KeyCode.Mouse0); break;
+            case "mando": salida.AppendLine(Mando(arg)); break;
+            case "esperar":
+                EngineLoop.Run(float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var s) ? s : 1f);
+                break;
+            case "salir": Application.Quit(); break;
+            default: salida.AppendLine("Órdenes: pantalla, clic <botón>, tocar <objeto>, tecla <KeyCode>, raton, mando [a], esperar <segundos>, salir"); break;
+        }
+        if (!Application.quitRequested) EngineLoop.Run(PausaTrasOrden);
+        salida.Append(Registro());
+        return salida.ToString();
+    }
+
+    // Lo que el juego registró desde la última vez (Debug.Log, print, excepciones).
+    public static string Registro()
+    {
+        var sb = new StringBuilder();
+        foreach (var l in EngineLoop.Log) sb.AppendLine("  > " + l);
+        EngineLoop.Log.Clear();
+        return sb.ToString();
+    }
+
+    // Los textos y botones activos de la escena.
+    public static string Pantalla()
+    {
+        var sb = new StringBuilder("== " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " ==\n");
+        foreach (var t in UnityEngine.Object.FindObjectsOfType<TMP_Text>().Where(t => t.enabled && t.text != ""))
+            sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " / "));
+        foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && t.text != ""))
+            sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " / "));
+        var botones = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.enabled)
+            .Select(b => b.interactable ? b.name : b.name + " (desactivado)");
+        sb.AppendLine("  [botones] " + string.Join(", ", botones));
+        return sb.ToString();
+    }
+
+    // Un clic de ratón sobre el botón de ese nombre: lo selecciona y, si está activo e interactuable, lo pulsa.
+    public static string Clic(string nombre)
+    {
+        var boton = UnityEngine.Object.FindObjectsOfType<Selectable>().FirstOrDefault(b => b.name == nombre)
+            ?? UnityEngine.Object.FindObjectsOfType<Selectable>().FirstOrDefault(b => b.name.Equals(nombre, StringComparison.OrdinalIgnoreCase));
+        if (boton == null) return "No hay ningún botón activo llamado " + nombre;
+        var datos = new PointerEventData(EventSystem.current);
+        ExecuteEvents.Execute(boton.gameObject, datos, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(boton.gameObject, datos, ExecuteEvents.pointerClickHandler);
+        return boton.IsInteractable() ? "" : nombre + " no se puede pulsar";
+    }
+
+    // Un clic de ratón sobre un objeto del mundo (áreas de edificios, lugares de eventos, partículas).
+    public static string Tocar(string nombre)
+    {
+        var go = GameObject.Find(nombre);
+        if (go == null) return "No hay ningún objeto activo llamado " + nombre;
+        go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+        return "";
+    }
+
+    static string Mando(string arg)
+    {
+        return "";
+    }
+}
