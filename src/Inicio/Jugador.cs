@@ -5,6 +5,7 @@ using System.Text;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 
 // El jugador de consola: lee una orden por línea, la hace como un usuario la haría en Unity, deja correr el juego
@@ -88,8 +89,11 @@ public class Jugador
         return "";
     }
 
+    // "mando" conecta un mando; "mando a" pulsa su botón A.
     static string Mando(string arg)
     {
+        var mando = Gamepad.Conectar();
+        if (arg.Equals("a", StringComparison.OrdinalIgnoreCase)) mando.aButton.Pulsar();
         return "";
     }
 }
