@@ -49,10 +49,11 @@ public static class Construir
     }
 
     // Un clip de animación del que el juego espera el final: su duración y el método que llama su evento.
-    public static Animator Animacion(GameObject go, string estado, float duracion, string eventoFinal = null)
+    // Con alActivarse, es el estado por defecto: se reproduce cada vez que el objeto se activa.
+    public static Animator Animacion(GameObject go, string estado, float duracion, string eventoFinal = null, bool alActivarse = false)
     {
         var anim = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
-        anim.DeclareClip(estado, duracion, eventoFinal);
+        anim.DeclareClip(estado, duracion, eventoFinal, alActivarse);
         return anim;
     }
 

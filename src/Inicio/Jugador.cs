@@ -26,6 +26,7 @@ public class Jugador
             case "pantalla": salida.Append(Pantalla()); break;
             case "clic": salida.AppendLine(Clic(arg)); break;
             case "tocar": salida.AppendLine(Tocar(arg)); break;
+            case "deslizar": salida.AppendLine(Deslizar(arg)); break;
             case "tecla":
                 if (Enum.TryParse(arg, true, out KeyCode tecla)) Input.Press(tecla);
                 else salida.AppendLine("No conozco la tecla " + arg);
@@ -36,7 +37,7 @@ public class Jugador
                 EngineLoop.Run(float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var s) ? s : 1f);
                 break;
             case "salir": Application.Quit(); break;
-            default: salida.AppendLine("Órdenes: pantalla, clic <botón>, tocar <objeto>, tecla <KeyCode>, raton, mando [a], esperar <segundos>, salir"); break;
+            default: salida.AppendLine("Órdenes: pantalla, clic <botón>, tocar <objeto>, deslizar <barra> <valor>, tecla <KeyCode>, raton, mando [a], esperar <segundos>, salir"); break;
         }
         if (!Application.quitRequested) EngineLoop.Run(PausaTrasOrden);
         salida.Append(Registro());
@@ -76,6 +77,18 @@ public class Jugador
         ExecuteEvents.Execute(boton.gameObject, datos, ExecuteEvents.pointerDownHandler);
         ExecuteEvents.Execute(boton.gameObject, datos, ExecuteEvents.pointerClickHandler);
         return boton.IsInteractable() ? "" : nombre + " no se puede pulsar";
+    }
+
+    // Arrastrar una barra deslizante (volumen) hasta ese valor.
+    public static string Deslizar(string arg)
+    {
+        var partes = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        var barra = UnityEngine.Object.FindObjectsOfType<Slider>().FirstOrDefault(b => partes.Length == 2 && b.name == partes[0]);
+        if (barra == null || !float.TryParse(partes[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var valor))
+            return "Uso: deslizar <barra activa> <valor>";
+        if (!barra.IsActive() || !barra.IsInteractable()) return partes[0] + " no se puede mover";
+        barra.value = valor;
+        return "";
     }
 
     // Un clic de ratón sobre un objeto del mundo (áreas de edificios, lugares de eventos, partículas).

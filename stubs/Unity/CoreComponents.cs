@@ -125,8 +125,19 @@ namespace UnityEngine
         public float normalizedTime { get; private set; }
         Clip playing;
 
-        public void DeclareClip(string state, float length, string endEvent = null)
-            => clips.Add(new Clip { state = state, length = length, endEvent = endEvent });
+        /// <summary>The state that plays whenever the Animator is enabled (Unity's default state), if declared.</summary>
+        public string defaultState;
+
+        public void DeclareClip(string state, float length, string endEvent = null, bool isDefault = false)
+        {
+            clips.Add(new Clip { state = state, length = length, endEvent = endEvent });
+            if (isDefault) defaultState = state;
+        }
+
+        void OnEnable()
+        {
+            if (!string.IsNullOrEmpty(defaultState)) Play(defaultState);
+        }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0)
         {
