@@ -22,4 +22,5 @@ public static class Balance
     public const float PoblacionMaximaInicial = CasasIniciales * CasaPoblacionMaxima;
 
     // ---- Sistemas: eventos, clima, tienda, mejoras ----
+    public const int ProbabilidadEventos = 35;   // % de que aparezca un evento al pasar el turno (fuera del tutorial)
 }

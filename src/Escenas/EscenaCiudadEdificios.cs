@@ -3,6 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static Construir;
 
 // Los edificios de la ciudad: cada área del mundo (un clic la abre, ClicArea) con su script y su tag, su ventana en el
 // canvas (textos, botones + y -, cerrar), sus animadores y los prefabs de las partículas de recursos.
@@ -68,11 +69,11 @@ public partial class EscenaCiudad
         asentamientos.divisorCosnumo = Balance.AsentamientoSinHogar;
         asentamientos.consumoLimpia = Balance.AsentamientoAgua;
         asentamientos.produccionContaminada = Balance.AsentamientoContaminada;
-        asentamientos.cantidadText = global::Construir.Objeto<TextMeshPro>("Asentamientos_Cantidad", asentamientos.transform);
+        asentamientos.cantidadText = Objeto<TextMeshPro>("Asentamientos_Cantidad", asentamientos.transform);
         asentamientos.particulaLimpia = limpia; asentamientos.particulaContaminada = contaminada; asentamientos.particulaSocial = social;
         asentamientos.spritePadreAnim = asentamientos.edificioSprite.GetComponent<Animator>();
-        global::Construir.Boton("Asentamientos_IrResidencias", asentamientos.ventanaEdificio.transform, asentamientos, nameof(Asentaminetos.IrResidencias));
-        global::Construir.Boton("Asentamientos_Cerrar", asentamientos.ventanaEdificio.transform, asentamientos, nameof(Asentaminetos.Cerrar));
+        Boton("Asentamientos_IrResidencias", asentamientos.ventanaEdificio.transform, asentamientos, nameof(Asentaminetos.IrResidencias));
+        Boton("Asentamientos_Cerrar", asentamientos.ventanaEdificio.transform, asentamientos, nameof(Asentaminetos.Cerrar));
 
         casas = Edificio<Casas>("Casas", "Casas", nameof(Casas.AbrirCasas));
         casas.casasActuales = Balance.CasasIniciales;
@@ -84,10 +85,10 @@ public partial class EscenaCiudad
         casas.particulaSocialPositivo = socialReclamar; casas.particulaPotable = potable; casas.particulaComida = comida; casas.particulaContaminada = contaminada;
         casas.spritePadreAnim = casas.edificioSprite.GetComponent<Animator>();
         // La ciudad ecológica cambia el asentamiento por un parque
-        casas.asentamiento1 = global::Construir.Objeto("Asentamiento1", asentamientos.transform);
-        casas.parque_Asentamientos = global::Construir.Objeto("Parque", asentamientos.transform, activo: false);
+        casas.asentamiento1 = Objeto("Asentamiento1", asentamientos.transform);
+        casas.parque_Asentamientos = Objeto("Parque", asentamientos.transform, activo: false);
         Botones(casas, "Casas", nameof(Casas.AgregarEdificio), nameof(Casas.DestruirEdificio), nameof(Casas.CerrarCasa));
-        global::Construir.Boton("Casas_IrAsentamientos", casas.ventanaEdificio.transform, casas, nameof(Casas.IrAsentaminetos));
+        Boton("Casas_IrAsentamientos", casas.ventanaEdificio.transform, casas, nameof(Casas.IrAsentaminetos));
 
         laboratorio = Edificio<Laboratorio>("Laboratorio", "Laboratorio", nameof(Laboratorio.AbrirLaboratorio));
         laboratorio.labConstruido = es2020;   // en 2050 hay que comprar el terreno del basurero
@@ -101,31 +102,31 @@ public partial class EscenaCiudad
         laboratorio.spritePadreAnim = laboratorio.edificioSprite.GetComponent<Animator>();
         var ventanaLab = laboratorio.ventanaEdificio.transform;
         Botones(laboratorio, "Laboratorio", nameof(Laboratorio.AgregarEdificio), nameof(Laboratorio.DestruirEdificio), nameof(Laboratorio.CerrarLaboratorio));
-        laboratorio.botonViajeTemporal = global::Construir.Boton("Laboratorio_ViajeTemporal", ventanaLab, laboratorio, nameof(Laboratorio.ViajeTemporal));
+        laboratorio.botonViajeTemporal = Boton("Laboratorio_ViajeTemporal", ventanaLab, laboratorio, nameof(Laboratorio.ViajeTemporal));
         laboratorio.botonViajeTemporal.interactable = false;                // AbrirLaboratorio lo habilita con la temporita
         laboratorio.botonViajeTemporal.gameObject.SetActive(!es2020);
-        global::Construir.Boton("Laboratorio_Investigaciones", ventanaLab, laboratorio, nameof(Laboratorio.AbrirInvestigaciones));
-        laboratorio.ventanaInvestigacion = global::Construir.Objeto("Ventana_Investigaciones", canvas, activo: false);
-        laboratorio.infoText = global::Construir.Objeto<Text>("Investigaciones_Info", laboratorio.ventanaInvestigacion.transform);
-        global::Construir.Boton("Investigaciones_Cerrar", laboratorio.ventanaInvestigacion.transform, laboratorio, nameof(Laboratorio.CerrarInvestigaciones));
+        Boton("Laboratorio_Investigaciones", ventanaLab, laboratorio, nameof(Laboratorio.AbrirInvestigaciones));
+        laboratorio.ventanaInvestigacion = Objeto("Ventana_Investigaciones", canvas, activo: false);
+        laboratorio.infoText = Objeto<Text>("Investigaciones_Info", laboratorio.ventanaInvestigacion.transform);
+        Boton("Investigaciones_Cerrar", laboratorio.ventanaInvestigacion.transform, laboratorio, nameof(Laboratorio.CerrarInvestigaciones));
 
         alcaldia = Edificio<Alcaldia>("Alcaldia", null, nameof(Alcaldia.AbrirVentana));
         var ventanaAlcaldia = alcaldia.ventanaEdificio.transform;
         alcaldia.ventanaEdificio.AddComponent<AlcaldiaAwake>();
-        alcaldia.pestaña1 = global::Construir.Objeto("Pestana1", ventanaAlcaldia);
-        alcaldia.pestaña2 = global::Construir.Objeto("Pestana2", ventanaAlcaldia, activo: false);
-        alcaldia.pestaña3 = global::Construir.Objeto("Pestana3", ventanaAlcaldia, activo: false);
-        alcaldia.tituloListaMejorasAplicadas = global::Construir.Texto("Alcaldia_TituloMejoras", alcaldia.pestaña2.transform);
-        alcaldia.contentObject_Placas = global::Construir.Objeto("Placas", alcaldia.pestaña2.transform);
-        alcaldia.placaMejoraComprada = global::Construir.Prefab("PlacaMejora", placa =>
+        alcaldia.pestaña1 = Objeto("Pestana1", ventanaAlcaldia);
+        alcaldia.pestaña2 = Objeto("Pestana2", ventanaAlcaldia, activo: false);
+        alcaldia.pestaña3 = Objeto("Pestana3", ventanaAlcaldia, activo: false);
+        alcaldia.tituloListaMejorasAplicadas = Texto("Alcaldia_TituloMejoras", alcaldia.pestaña2.transform);
+        alcaldia.contentObject_Placas = Objeto("Placas", alcaldia.pestaña2.transform);
+        alcaldia.placaMejoraComprada = Prefab("PlacaMejora", placa =>
         {
-            global::Construir.Texto("Text_NombreMejora", placa.transform);
-            global::Construir.Texto("Text_Descripcion", placa.transform);
-            global::Construir.Objeto<Image>("IconoSprite", global::Construir.Objeto("Icono", placa.transform).transform);
+            Texto("Text_NombreMejora", placa.transform);
+            Texto("Text_Descripcion", placa.transform);
+            Objeto<Image>("IconoSprite", Objeto("Icono", placa.transform).transform);
         });
         for (int i = 1; i <= 3; i++)
-            global::Construir.Boton("Alcaldia_Pestana" + i, ventanaAlcaldia, alcaldia, "Boton" + i);
-        global::Construir.Boton("Alcaldia_Cerrar", ventanaAlcaldia, alcaldia, nameof(Alcaldia.CerrarVentana));
+            Boton("Alcaldia_Pestana" + i, ventanaAlcaldia, alcaldia, "Boton" + i);
+        Boton("Alcaldia_Cerrar", ventanaAlcaldia, alcaldia, nameof(Alcaldia.CerrarVentana));
 
         if (!es2020)
         {
@@ -134,17 +135,17 @@ public partial class EscenaCiudad
             basurero.zonaAContruir = laboratorio.gameObject;
             basurero.spriteRenderer = basurero.edificioSprite;
             laboratorio.basureroLab = basurero.gameObject;
-            global::Construir.Boton("Basurero_Comprar", basurero.ventanaEdificio.transform, basurero, nameof(Basureros.Comprar));
-            global::Construir.Boton("Basurero_Cerrar", basurero.ventanaEdificio.transform, basurero, nameof(Basureros.CerrarVentana));
+            Boton("Basurero_Comprar", basurero.ventanaEdificio.transform, basurero, nameof(Basureros.Comprar));
+            Boton("Basurero_Cerrar", basurero.ventanaEdificio.transform, basurero, nameof(Basureros.CerrarVentana));
 
-            barco = global::Construir.Objeto<InfoBarco>("Barco", mundo);
+            barco = Objeto<InfoBarco>("Barco", mundo);
             barco.aguaPotableNecesaria = Balance.BarcoPotable;
             barco.aguaNecesaria = Balance.BarcoAgua;
             barco.comidaNecesaria = Balance.BarcoComida;
             barco.dineroNecesario = Balance.BarcoDinero;
-            var infoBarco = global::Construir.Objeto("Barco_Info", canvas).transform;
-            barco.necesidades_Text = global::Construir.Texto("Barco_Necesidades", infoBarco);
-            barco.botonBarco = global::Construir.Boton("Barco_TerminarJuego", infoBarco, barco, nameof(InfoBarco.TerminarJuego)).gameObject;
+            var infoBarco = Objeto("Barco_Info", canvas).transform;
+            barco.necesidades_Text = Texto("Barco_Necesidades", infoBarco);
+            barco.botonBarco = Boton("Barco_TerminarJuego", infoBarco, barco, nameof(InfoBarco.TerminarJuego)).gameObject;
             barco.botonBarco.SetActive(false);   // CheckRecursos lo muestra cuando la ciudad junta lo que pide
         }
         else
@@ -155,43 +156,42 @@ public partial class EscenaCiudad
             ixlelix.checksEtapas = new GameObject[7];
             for (int i = 0; i < 7; i++)
             {
-                var etapa = global::Construir.Objeto<Image>("Etapa" + i, ventanaIxlelix).gameObject;
-                global::Construir.Objeto<Image>("Flecha", etapa.transform);
-                if (i == 1) global::Construir.Objeto<Image>("Flecha2", etapa.transform);
+                var etapa = Objeto<Image>("Etapa" + i, ventanaIxlelix).gameObject;
+                Objeto<Image>("Flecha", etapa.transform);
+                if (i == 1) Objeto<Image>("Flecha2", etapa.transform);
                 ixlelix.checksEtapas[i] = etapa;
             }
-            global::Construir.Boton("Ixlelix_Cerrar", ventanaIxlelix, ixlelix, nameof(EdificioIxlelix.CerrarEdificio));
+            Boton("Ixlelix_Cerrar", ventanaIxlelix, ixlelix, nameof(EdificioIxlelix.CerrarEdificio));
         }
 
         foreach (var e in new Edificios[] { fabrica, granja, potabilizadora, asentamientos, casas, laboratorio, alcaldia, basurero, ixlelix })
         {
             if (e == null) continue;
             Textos(e, e.ventanaEdificio.transform);
-            global::Construir.Rellenar(e);
+            Rellenar(e);
         }
-        if (barco != null) global::Construir.Rellenar(barco);
+        if (barco != null) Rellenar(barco);
     }
 
     void ConectarEdificios()
     {
         // Los hitos de Ixlelix muestran la ventana de cambios de la ciudad del HUD
-        var ui = canvas.GetComponent<UI_Canvas>();
-        if (ixlelix != null && ui != null && ui.ventanaCambiosCiudad != null) ixlelix.recompensaVentana = ui.ventanaCambiosCiudad;
+        if (ixlelix != null) ixlelix.recompensaVentana = ui.ventanaCambiosCiudad;
     }
 
     // Un edificio: su área en el mundo (tag, clic que abre), su sprite animado y su ventana cerrada en el canvas.
     T Edificio<T>(string nombre, string tag, string abrir) where T : Edificios
     {
-        var area = global::Construir.Objeto("Area_" + nombre, mundo, tag);
+        var area = Objeto("Area_" + nombre, mundo, tag);
         var e = area.AddComponent<T>();
         e.animator = area.AddComponent<Animator>();
         area.AddComponent<ClicArea>().alHacerClic.AddPersistentListener(e, abrir);
-        var sprite = global::Construir.Objeto<SpriteRenderer>("Sprite_" + nombre, area.transform);
+        var sprite = Objeto<SpriteRenderer>("Sprite_" + nombre, area.transform);
         sprite.gameObject.AddComponent<Animator>();
         e.edificioSprite = sprite;
-        e.edificioActivo_Marca = global::Construir.Objeto<Animator>("MarcaActivo", area.transform, activo: false);
-        e.contruccionIcono = global::Construir.Objeto("Construccion", area.transform, activo: false);
-        e.ventanaEdificio = global::Construir.Objeto("Ventana_" + nombre, canvas, activo: false);
+        e.edificioActivo_Marca = Objeto<Animator>("MarcaActivo", area.transform, activo: false);
+        e.contruccionIcono = Objeto("Construccion", area.transform, activo: false);
+        e.ventanaEdificio = Objeto("Ventana_" + nombre, canvas, activo: false);
         return e;
     }
 
@@ -199,9 +199,9 @@ public partial class EscenaCiudad
     static void Botones(Edificios e, string nombre, string agregar, string destruir, string cerrar)
     {
         var v = e.ventanaEdificio.transform;
-        global::Construir.Boton(nombre + "_Agregar", v, e, agregar);
-        global::Construir.Boton(nombre + "_Destruir", v, e, destruir);
-        global::Construir.Boton(nombre + "_Cerrar", v, e, cerrar);
+        Boton(nombre + "_Agregar", v, e, agregar);
+        Boton(nombre + "_Destruir", v, e, destruir);
+        Boton(nombre + "_Cerrar", v, e, cerrar);
     }
 
     // Un texto de la ventana por cada campo de texto aún vacío del edificio, con el nombre del campo.
@@ -209,11 +209,11 @@ public partial class EscenaCiudad
     {
         foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
             if ((f.FieldType == typeof(TextMeshProUGUI) || f.FieldType == typeof(Text)) && f.GetValue(c) == null)
-                f.SetValue(c, f.FieldType == typeof(Text) ? global::Construir.Objeto<Text>(f.Name, ventana) : global::Construir.Texto(f.Name, ventana));
+                f.SetValue(c, f.FieldType == typeof(Text) ? Objeto<Text>(f.Name, ventana) : Texto(f.Name, ventana));
     }
 
     // Una partícula de recurso: vuela del edificio al icono del HUD (o al revés); la interactuable espera el clic.
-    static GameObject Particula(string nombre, bool interactuable) => global::Construir.Prefab(nombre, go =>
+    static GameObject Particula(string nombre, bool interactuable) => Prefab(nombre, go =>
     {
         var p = go.AddComponent<ParticulaRecurso>();
         p.interactuable = interactuable;

@@ -27,8 +27,6 @@ public partial class EscenaCiudad
     public Dialogos dialogos;
     public Opciones opciones;
     public TutorialTooltipController tooltips;
-    public Button botonMejorasLabs;        // abre las mejoras (Mejoras.AbrirInvestigaciones); aparece con los labs de 2020
-    public GameObject ventanaRecompensa;   // la ventana que VentanaCambiosCiudad llena (EdificioIxlelix.recompensaVentana)
 
     const int ranurasMejoras = 15;
     static readonly string[] idsTooltips =
@@ -58,6 +56,8 @@ public partial class EscenaCiudad
         recursos.aguaContaminadaActual = Balance.InicioAguaContaminada;
         recursos.poblacionActual = Balance.InicioPoblacion;
         recursos.poblacionOpinion = Balance.InicioOpinion;
+        recursos.poblacionTrabajadora = Balance.TrabajadoresIniciales;   // los de los edificios del inicio
+        recursos.poblacionMaxima = Balance.PoblacionMaximaInicial;
         recursos.mejoraComprada = Enumerable.Repeat(false, ranurasMejoras).ToList();
         recursos.mejoraActivada = Enumerable.Repeat(false, ranurasMejoras).ToList();
 
@@ -76,10 +76,6 @@ public partial class EscenaCiudad
         ui.iconoSkip = Objeto("IconoSkip", pasar.transform, activo: false);
         if (es2020) Objeto<Turnos2020>("Turnos2020").numero_Text = Texto("TurnosRestantes", hud);
 
-        botonMejorasLabs = Boton("MejorasLabs", hud, null, null);
-        botonMejorasLabs.gameObject.SetActive(false);
-        ui.botonMejorasLabs = botonMejorasLabs.gameObject;
-
         // Alertas y derrota
         ui.alertaAgua = Aviso("AlertaAgua", out ui.alertaAgua_Text);
         ui.alertaSocial = Aviso("AlertaSocial", out ui.alertaSocial_Text);
@@ -90,7 +86,7 @@ public partial class EscenaCiudad
 
         // Saltar tutorial
         var saltar = (ui.ventanaSaltarTutorial = Objeto("VentanaSaltarTutorial", canvas, activo: false)).transform;
-        ui.saltarTutorial_Text = Texto("SaltarTutorial_Texto", saltar);
+        ui.saltarTutorial_Text = Texto("SaltarTutorial_Descripcion", saltar);
         ui.botonSaltarTutorial_Text = Rotulo(Boton("SaltarTutorial", saltar, ui, nameof(UI_Canvas.SaltarTutorial)));
         ui.botonCerrarSaltarTutorial_Text = Rotulo(Boton("CerrarSaltarTutorial", saltar, ui, nameof(UI_Canvas.CerrarVentanaSaltarTutorial)));
 
@@ -110,10 +106,6 @@ public partial class EscenaCiudad
 
     void ConectarNucleo()
     {
-        var mejoras = Object.FindObjectOfType<Mejoras>();
-        if (mejoras != null) botonMejorasLabs.onClick.AddPersistentListener(mejoras, nameof(Mejoras.AbrirInvestigaciones));
-        var heli = Object.FindObjectOfType<HeliMovement>();
-        if (heli != null) recursos.helicoptero = heli.gameObject;
         Rellenar(ui, recursos, sonido, registro, objetivos, dialogos, opciones);
     }
 
@@ -121,7 +113,7 @@ public partial class EscenaCiudad
     void ConstruirSonido()
     {
         sonido = Objeto<SoundManager>("SoundManager");
-        mezclador = new AudioMixer { name = "Mezclador" };
+        mezclador = EscenaMenu.Mezclador;   // el mismo asset en todas las escenas
         AudioSource Fuente(string nombre, bool musica)
         {
             var f = Objeto<AudioSource>(nombre, sonido.transform);
@@ -189,20 +181,16 @@ public partial class EscenaCiudad
         return aviso;
     }
 
-    // VentanaCambiosCiudad: en 2050 UI_Canvas la abre y la cierra; en 2020 queda activa (EdificioIxlelix la busca en su
-    // Awake) y muestra los hitos en su ventana de recompensa.
+    // VentanaCambiosCiudad: en 2050 es la ventana que UI_Canvas abre y cierra; en 2020 queda activa (EdificioIxlelix
+    // la busca en su Awake) y la ventana que se abre con cada hito es su hija.
     void ConstruirCambiosCiudad()
     {
         var cambios = Objeto<VentanaCambiosCiudad>("VentanaCambiosCiudad", canvas, activo: es2020);
-        ui.ventanaCambiosCiudad = cambios.gameObject;
-        ventanaRecompensa = es2020 ? Objeto("VentanaRecompensa", cambios.transform, activo: false) : cambios.gameObject;
-        var v = ventanaRecompensa.transform;
+        var v = (ui.ventanaCambiosCiudad = es2020 ? Objeto("VentanaHito", cambios.transform, activo: false) : cambios.gameObject).transform;
         cambios.titulo = Texto("CambiosCiudad_Titulo", v);
         cambios.descripcion = Texto("CambiosCiudad_Descripcion", v);
         cambios.recompensaRecursos = Texto("CambiosCiudad_Recompensa", v);
-        var aceptar = es2020 ? Boton("CambiosCiudad_Aceptar", v, ventanaRecompensa, nameof(GameObject.SetActive), false)
-                             : Boton("CambiosCiudad_Aceptar", v, ui, nameof(UI_Canvas.AceptarCambiosCiudad_Ventana));
-        cambios.botonConfirmar = Rotulo(aceptar);
+        cambios.botonConfirmar = Rotulo(Boton("CambiosCiudad_Aceptar", v, ui, nameof(UI_Canvas.AceptarCambiosCiudad_Ventana)));
     }
 
     // Las opciones del juego: Esc las abre y cierra; volumen, silencio, tooltips, volver al menú y viajar de año.
@@ -294,7 +282,6 @@ public partial class EscenaCiudad
         dialogos.cargarEscenaDialogo = true;
         dialogos.textLog = registro;
         dialogos.audioS = dialogos.gameObject.AddComponent<AudioSource>();
-        dialogos.imagenesTuto = new GameObject[0];
         var ventana = dialogos.asistenteDialogo = Objeto("VentanaDialogo", canvas, activo: false);
         dialogos.anim = ventana.AddComponent<Animator>();
         dialogos.imagenMartin = Objeto<Image>("Martin", ventana.transform);

@@ -64,13 +64,23 @@ public class Jugador
         var botones = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.enabled)
             .Select(b => b.interactable ? b.name : b.name + " (desactivado)");
         sb.AppendLine("  [botones] " + string.Join(", ", botones));
+        var objetos = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(SeTocan).Select(m => m.name).Distinct();
+        sb.AppendLine("  [objetos] " + string.Join(", ", objetos));
         return sb.ToString();
     }
 
-    // Un clic de ratón sobre el botón de ese nombre: lo selecciona y, si está activo e interactuable, lo pulsa.
+    // Los objetos del mundo que atienden al clic del ratón.
+    static bool SeTocan(MonoBehaviour m) => new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" }
+        .Any(n => m.GetType().GetMethod(n, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null);
+
+    // La ruta de un objeto en la jerarquía ("Padre/Hijo").
+    static string Ruta(Transform t) => t.parent == null ? t.name : Ruta(t.parent) + "/" + t.name;
+
+    // Un clic de ratón sobre el botón de ese nombre (o de esa ruta, "Cartel/Comprar", si hay varios con el mismo
+    // nombre): lo selecciona y, si está activo e interactuable, lo pulsa.
     public static string Clic(string nombre)
     {
-        var boton = UnityEngine.Object.FindObjectsOfType<Selectable>().FirstOrDefault(b => b.name == nombre)
+        var boton = UnityEngine.Object.FindObjectsOfType<Selectable>().FirstOrDefault(b => b.name == nombre || Ruta(b.transform).EndsWith("/" + nombre))
             ?? UnityEngine.Object.FindObjectsOfType<Selectable>().FirstOrDefault(b => b.name.Equals(nombre, StringComparison.OrdinalIgnoreCase));
         if (boton == null) return "No hay ningún botón activo llamado " + nombre;
         var datos = new PointerEventData(EventSystem.current);

@@ -111,6 +111,7 @@ public class MenuPrincipal : MonoBehaviour
         int cambioMusicaPrev = PlayerPrefs.GetInt("CambioMusica");
         int cambioEfectoPrev = PlayerPrefs.GetInt("CambioEfecto");
         int cambioVolumenPrev = PlayerPrefs.GetInt("CambioVolumen");
+        int cambioMasterPrev = PlayerPrefs.GetInt("CambioVolumenMaster");
         float masterVolPrev = PlayerPrefs.GetFloat("MasterVol");
         float masterSliderPrev = PlayerPrefs.GetFloat("MasterSlider");
         float musicaVolPrev = PlayerPrefs.GetFloat("MusicaVol");
@@ -131,6 +132,7 @@ public class MenuPrincipal : MonoBehaviour
         PlayerPrefs.SetInt("CambioMusica", cambioMusicaPrev);
         PlayerPrefs.SetInt("CambioEfecto", cambioEfectoPrev);
         PlayerPrefs.SetInt("CambioVolumen", cambioVolumenPrev);
+        PlayerPrefs.SetInt("CambioVolumenMaster", cambioMasterPrev);
         PlayerPrefs.SetFloat("MasterVol", masterVolPrev);
         PlayerPrefs.SetFloat("MasterSlider", masterSliderPrev);
         PlayerPrefs.SetFloat("MusicaVol", musicaVolPrev);
