@@ -48,7 +48,7 @@ public class Jugador
     public static string Registro()
     {
         var sb = new StringBuilder();
-        foreach (var l in EngineLoop.Log) sb.AppendLine("  > " + l);
+        foreach (var l in EngineLoop.Log) sb.AppendLine("  > " + (l.Length > 300 ? l.Substring(0, 300) + " …" : l));
         EngineLoop.Log.Clear();
         return sb.ToString();
     }
