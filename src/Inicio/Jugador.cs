@@ -61,8 +61,9 @@ public class Jugador
             sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " / "));
         foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && t.text != ""))
             sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " / "));
-        var botones = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.enabled)
-            .Select(b => b.interactable ? b.name : b.name + " (desactivado)");
+        var botones = UnityEngine.Object.FindObjectsOfType<Selectable>().Where(b => b.enabled)
+            .Select(b => b.name + (b is Toggle t ? (t.isOn ? " [x]" : " [ ]") : b is Slider s ? " = " + s.value.ToString(CultureInfo.InvariantCulture) : "")
+                + (b.interactable ? "" : " (desactivado)"));
         sb.AppendLine("  [botones] " + string.Join(", ", botones));
         var objetos = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(SeTocan).Select(m => m.name).Distinct();
         sb.AppendLine("  [objetos] " + string.Join(", ", objetos));
