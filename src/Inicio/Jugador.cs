@@ -77,11 +77,14 @@ public class Jugador
     // La ruta de un objeto en la jerarquía ("Padre/Hijo").
     static string Ruta(Transform t) => t.parent == null ? t.name : Ruta(t.parent) + "/" + t.name;
 
-    // Un clic de ratón sobre el botón de ese nombre (o de esa ruta, "Cartel/Comprar", si hay varios con el mismo
-    // nombre): lo selecciona y, si está activo e interactuable, lo pulsa.
+    // Un clic de ratón sobre el botón de ese nombre (o de esa ruta, "Cartel/Comprar", y el número del que se quiere
+    // si hay varios iguales: "Cartel/Comprar 2"): lo selecciona y, si está activo e interactuable, lo pulsa.
     public static string Clic(string nombre)
     {
-        var boton = UnityEngine.Object.FindObjectsOfType<Selectable>().FirstOrDefault(b => b.name == nombre || Ruta(b.transform).EndsWith("/" + nombre))
+        var partes = nombre.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        int numero = partes.Length == 2 && int.TryParse(partes[1], out var n) ? n : 1;
+        nombre = partes.Length > 0 ? partes[0] : "";
+        var boton = UnityEngine.Object.FindObjectsOfType<Selectable>().Where(b => b.name == nombre || Ruta(b.transform).EndsWith("/" + nombre)).Skip(numero - 1).FirstOrDefault()
             ?? UnityEngine.Object.FindObjectsOfType<Selectable>().FirstOrDefault(b => b.name.Equals(nombre, StringComparison.OrdinalIgnoreCase));
         if (boton == null) return "No hay ningún botón activo llamado " + nombre;
         var datos = new PointerEventData(EventSystem.current);
