@@ -7,6 +7,7 @@ public static class Balance
     public const float InicioDinero = 2000, InicioComida = 1500;
     public const float InicioAguaPotable = 2000, InicioAguaLimpia = 8000, InicioAguaContaminada = 1500;   // limpia sobre la alerta de 3000
     public const float InicioPoblacion = 100, InicioOpinion = 50;   // temporita, puntos y conciencia empiezan en 0
+    public const float CientificosIniciales2020 = 1;   // el primer laboratorio de 2020 (los hitos de Ixlelix dan más)
 
     // ---- Edificios: cifras de cada edificio (el consumo es negativo, como en el inspector) ----
     public const float FabricasIniciales = 1, FabricaAgua = -150, FabricaContaminada = 50, FabricaDinero = 150, FabricaTrabajadores = 10;

@@ -56,6 +56,7 @@ public partial class EscenaCiudad
         recursos.aguaContaminadaActual = Balance.InicioAguaContaminada;
         recursos.poblacionActual = Balance.InicioPoblacion;
         recursos.poblacionOpinion = Balance.InicioOpinion;
+        if (es2020) recursos.poblacionCientifica = Balance.CientificosIniciales2020;
         recursos.poblacionTrabajadora = Balance.TrabajadoresIniciales;   // los de los edificios del inicio
         recursos.poblacionMaxima = Balance.PoblacionMaximaInicial;
         recursos.mejoraComprada = Enumerable.Repeat(false, ranurasMejoras).ToList();

@@ -35,8 +35,6 @@ public partial class EscenaCiudad
 
         var noticias = Objeto<NoticiaTexto>("Noticias", canvas);
         noticias.texto1 = Texto("TextoNoticia", noticias.transform).rectTransform;
-
-        Rellenar(Objeto<CursorManager>("CursorManager"));
     }
 
     void ConectarSistemas()

@@ -25,6 +25,8 @@ public static class EscenaMenu
         var idiomasVivo = Object.FindObjectOfType<Idiomas>();
         var idiomas = Objeto<Idiomas>("Idiomas");
         if (idiomasVivo == null) idiomasVivo = idiomas;
+        // El cursor vive toda la partida (DontDestroyOnLoad en su Start): está en la primera escena y se crea una sola vez.
+        if (Object.FindObjectOfType<CursorManager>() == null) Rellenar(Objeto<CursorManager>("CursorManager"));
         Objeto<EventSystem>("EventSystem");
 
         var canvas = Objeto<Canvas>("Canvas").transform;
@@ -59,6 +61,7 @@ public static class EscenaMenu
         Button Dificultad(string nombre, int valor, out TextMeshProUGUI titulo, out TextMeshProUGUI texto)
         {
             var b = Boton(nombre, dificultad.transform, menu, "SeleccionarDificultad", valor);
+            b.transform.localPosition = new Vector3(-400 + 400 * valor, 0, 0);   // los tres en fila: la marca va al elegido
             titulo = Texto("Nombre", b.transform);
             texto = Texto("Descripcion", b.transform);
             return b;

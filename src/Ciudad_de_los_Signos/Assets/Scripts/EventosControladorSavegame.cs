@@ -119,7 +119,7 @@ public class EventosControladorSavegame
                 {
                     nombre = p.nombre,
                     valorInt = p.IsInt() ? p.GetInt() : -1,
-                    valorStr = p.IsString() ? p.GetString() : null
+                    valorStr = p.GetString()
                 };
                 data.parametrosGlobales.Add(pData);
             }
