@@ -97,14 +97,9 @@ public class ViajeTests
         j.Ejecutar("clic Laboratorio_Agregar");
         Assert.Equal(1, lab.labSiguienteTurno);
         j.Ejecutar("clic Laboratorio_Cerrar");
-        PasarTurno(j);
-        Assert.False(objetivos.checkActivo(11));
-        PasarTurno(j);
-        j.Ejecutar("tocar Area_Laboratorio");
-        var recursos = Partida.Buscar<Recursos>();
-        Assert.Equal(Balance.LabPuntos, recursos.piActuales);
 
-        // Los eventos suben la conciencia; a 25, el primer hito.
+        // Los eventos suben la conciencia; a 25, el primer hito (antes de pasar turnos: los lugares están libres).
+        var recursos = Partida.Buscar<Recursos>();
         float agua = recursos.aguaActual;
         for (int i = 0; i < 2; i++)
         {
@@ -121,7 +116,14 @@ public class ViajeTests
         Assert.Equal(Texto("Ixlelix_Milestone_Wefftec_title"), GameObject.Find("CambiosCiudad_Titulo").GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.False(objetivos.checkActivo(20));
         j.Ejecutar("clic CambiosCiudad_Aceptar");
+
+        // El laboratorio se construye al pasar el turno y da sus puntos el siguiente.
         PasarTurno(j);
+        Assert.False(objetivos.checkActivo(11));
+        PasarTurno(j);
+        j.Ejecutar("tocar Area_Laboratorio");
+        EngineLoop.Run(1f);
+        Assert.Equal(Balance.LabPuntos, recursos.piActuales);
 
         // Otra carga de 2020: el hito sigue hecho y no se paga dos veces.
         float aguaGuardada = PlayerPrefs.GetFloat("aguaActual2020");
