@@ -144,6 +144,7 @@ public class EventosClimaTests
         Assert.True(Control.GetEvento("Riesgo").desactivado);
         j.Ejecutar("tocar " + lugar.name);
         Assert.Contains("collect " + litros + " liters", Texto("Descripcion"));
+        j.Ejecutar("clic Evento_Cerrar");
         Partida.SinExcepciones();
     }
 
