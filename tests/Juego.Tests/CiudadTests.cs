@@ -13,7 +13,6 @@ public class CiudadTests
     static Jugador Ciudad(System.Action prefs = null)
     {
         Partida.Iniciar("NivelJuego", 0f);
-        Edificios.click = true;   // el programa empieza de nuevo
         PlayerPrefs.SetInt("dificultad", 1);
         PlayerPrefs.SetInt("PrimerDialogo", 1);
         PlayerPrefs.SetString("semanaNumero2050", "0000000000000");

@@ -19,8 +19,6 @@ public class EventosClimaTests
         Partida.Iniciar();
         foreach (var clave in new[] { "tutorial", "segmento", "PrimerDialogo" }) PlayerPrefs.SetInt(clave, 1);
         PlayerPrefs.SetString("semanaNumero2050", semana);
-        Edificios.click = true;   // estáticos, como en Unity: que no los deje cambiados otra prueba
-        GameController.viajeTemporal = false;
         Random.InitState(9);
         return Partida.Cargar("NivelJuego", 2f);
     }

@@ -147,7 +147,6 @@ public class MenuTests
     public void Trabajo4_OpcionesEnLaPartida()
     {
         Partida.Iniciar();
-        Edificios.click = true;   // como al arrancar el programa
         PlayerPrefs.SetInt("PrimerDialogo", 1);   // Martín ya habló: mientras habla, Esc no abre nada
         PlayerPrefs.SetInt("PrimerDialogo2020", 1);
         var jugador = Partida.Cargar("NivelJuego", 2f);

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -12,9 +14,22 @@ public static class Partida
     public static Jugador Iniciar(string escena = "MenuPrincipal", float segundos = 1f)
     {
         EngineLoop.Reset();
+        ValoresDeArranque();
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "ciudad-prueba-" + Path.GetRandomFileName() + ".json");
         Escenas.Registrar();
         return Cargar(escena, segundos);
+    }
+
+    // Como al arrancar el programa de nuevo: los campos estáticos del juego (Edificios.click, GameController...)
+    // vuelven al valor que tenían al empezar el proceso, que otra prueba pudo dejar cambiado.
+    static readonly (FieldInfo campo, object valor)[] arranque = typeof(Jugador).Assembly.GetTypes()
+        .Where(t => !t.ContainsGenericParameters)
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToArray();
+
+    static void ValoresDeArranque()
+    {
+        foreach (var (campo, valor) in arranque) campo.SetValue(null, valor);
     }
 
     // Carga otra escena en la misma partida (las preferencias siguen).
@@ -25,7 +40,7 @@ public static class Partida
         return new Jugador();
     }
 
-    public static T Buscar<T>() where T : Object => Object.FindObjectOfType<T>();
+    public static T Buscar<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
     public static void SinExcepciones() => Assert.Empty(EngineLoop.Exceptions);
 }

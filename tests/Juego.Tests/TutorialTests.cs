@@ -4,8 +4,6 @@ using Xunit;
 // Issue 8: el tutorial de Martín (trabajo 7 de JOBS.md), jugado desde una partida nueva como en la consola.
 public class TutorialTests
 {
-    // Cada prueba es un programa recién empezado: los estáticos del juego vuelven a su valor inicial.
-    public TutorialTests() { Edificios.click = true; Camara.movimientoCamara = true; GameController.tutorialProgreso = 0; }
 
     static Dialogos Martin => Partida.Buscar<Dialogos>();
     static ObjetivosManager Objetivos => Partida.Buscar<ObjetivosManager>();

@@ -13,8 +13,6 @@ public class ViajeTests
     static Jugador Partida2050(params (string clave, float valor)[] cambios)
     {
         Partida.Iniciar();
-        Edificios.click = true;   // los estáticos del juego, como al abrir el programa
-        GameController.viajeTemporal = false;
         var datos = new (string, float)[]
         {
             ("dataGuardada", 1), ("tutorial", 1), ("PrimerDialogo", 1), ("segmento", 1), ("contadorTurnos", 1),
