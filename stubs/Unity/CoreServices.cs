@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         public static float deltaTime => 0.02f;
         public static float unscaledDeltaTime => deltaTime;
-        public static float fixedDeltaTime => deltaTime;
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
         internal static void Reset() { time = 0; frameCount = 0; }
@@ -24,7 +23,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => EngineLoop.Log.Add(message?.ToString() ?? "Null");
         public static void LogWarning(object message) => Log(message);
-        public static void LogError(object message) => Log(message);
     }
 
     public enum KeyCode
@@ -95,7 +93,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "")
             => Prefs.TryGetValue(key, out var e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
-        public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
         public static void DeleteAll() { Prefs.Clear(); Save(); }
     }
 
@@ -158,7 +155,6 @@ namespace UnityEngine.SceneManagement
     {
         /// <summary>The build settings: adds a scene, built by that code, at the end of the build list.</summary>
         public static void AddToBuild(string name, Action build) => EngineLoop.AddToBuild(name, build);
-        public static int sceneCountInBuildSettings => EngineLoop.SceneCount;
         public static Scene GetActiveScene() => EngineLoop.activeScene;
         public static void LoadScene(string sceneName) => EngineLoop.RequestLoad(sceneName);
         public static void LoadScene(int sceneBuildIndex) => EngineLoop.RequestLoad(sceneBuildIndex);

@@ -88,7 +88,6 @@ namespace UnityEngine.Events
         }
 
         protected void AddCall(Delegate d) { if (d != null) Runtime.Add(d); }
-        protected void RemoveCall(Delegate d) { int i = Runtime.LastIndexOf(d); if (i >= 0) Runtime.RemoveAt(i); }
 
         /// <summary>Removes the runtime listeners (the persistent calls stay, as in Unity).</summary>
         public void RemoveAllListeners() => Runtime.Clear();
@@ -101,7 +100,7 @@ namespace UnityEngine.Events
                 var m = FindMethod(call);
                 if (m == null)
                 {
-                    Debug.LogError("Invalid method " + call.target.GetType().Name + "." + call.methodName + " in a persistent call");
+                    Debug.Log("Invalid method " + call.target.GetType().Name + "." + call.methodName + " in a persistent call");
                     continue;
                 }
                 int n = m.GetParameters().Length;
@@ -163,7 +162,6 @@ namespace UnityEngine.Events
     {
         protected override Type[] DynamicTypes => Type.EmptyTypes;
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
         public void Invoke() => InvokeAll(null);
     }
 
@@ -172,7 +170,6 @@ namespace UnityEngine.Events
     {
         protected override Type[] DynamicTypes => new[] { typeof(T0) };
         public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         public void Invoke(T0 arg0) => InvokeAll(new object[] { arg0 });
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.UI (no drawing, no layout pass): the graphics keep what the game sets on them
 // (text, colour, sprite, fill), the selectables keep their state and raise their events as Unity's do: a Button
-// clicked while active, enabled and interactable (CanvasGroups above it allowing) calls its onClick; a pointer down
+// clicked while active, enabled and interactable calls its onClick; a pointer down
 // on a selectable selects it in the EventSystem; Toggle, Slider and Scrollbar call onValueChanged when their value
 // changes.
 using System;
@@ -53,21 +53,7 @@ namespace UnityEngine.UI
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
 
-        /// <summary>Interactable, and no CanvasGroup above it forbids interaction (Unity's rule).</summary>
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable) return false;
-            for (var t = transform; t != null; t = t.parent)
-            {
-                foreach (var g in t.gameObject.GetComponents<CanvasGroup>())
-                {
-                    if (!g.enabled) continue;
-                    if (!g.interactable) return false;
-                    if (g.ignoreParentGroups) return true;
-                }
-            }
-            return true;
-        }
+        public virtual bool IsInteractable() => m_Interactable;
 
         /// <summary>A left press selects it in the current EventSystem, as in Unity.</summary>
         public virtual void OnPointerDown(PointerEventData eventData)

@@ -4,7 +4,6 @@ using Xunit;
 // Issue 8: el tutorial de Martín (trabajo 7 de JOBS.md), jugado desde una partida nueva como en la consola.
 public class TutorialTests
 {
-
     static Dialogos Martin => Partida.Buscar<Dialogos>();
     static ObjetivosManager Objetivos => Partida.Buscar<ObjetivosManager>();
     static GameObject VentanaSaltar => Partida.Buscar<UI_Canvas>().ventanaSaltarTutorial;
