@@ -78,7 +78,7 @@ public static class Construir
     static object Marcador(Type tipo, string nombre)
     {
         if (tipo == typeof(Sprite)) return new Sprite(nombre);
-        if (tipo == typeof(AudioClip)) return new AudioClip(nombre);
+        if (tipo == typeof(AudioClip)) return new AudioClip(nombre, 1f);
         if (tipo == typeof(Texture2D)) return new Texture2D(nombre);
         bool delMotor = typeof(Component).IsAssignableFrom(tipo) && tipo.Assembly == typeof(GameObject).Assembly && !tipo.IsAbstract;
         if (tipo != typeof(GameObject) && !delMotor && tipo != typeof(TMP_Text)) return null;

@@ -119,6 +119,7 @@ public partial class EscenaCiudad
         {
             var f = Objeto<AudioSource>(nombre, sonido.transform);
             f.loop = musica || nombre.StartsWith("loop");
+            Rellenar(f);   // su clip, en blanco
             if (musica) f.Play();
             return f;
         }

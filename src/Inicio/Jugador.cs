@@ -6,6 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.LowLevel;
 using UnityEngine.UI;
 
 // El jugador de consola: lee una orden por línea, la hace como un usuario la haría en Unity, deja correr el juego
@@ -27,6 +28,7 @@ public class Jugador
             case "clic": salida.AppendLine(Clic(arg)); break;
             case "tocar": salida.AppendLine(Tocar(arg)); break;
             case "deslizar": salida.AppendLine(Deslizar(arg)); break;
+            case "encima": salida.AppendLine(Encima(arg)); break;
             case "tecla":
                 if (Enum.TryParse(arg, true, out KeyCode tecla)) Input.Press(tecla);
                 else salida.AppendLine("No conozco la tecla " + arg);
@@ -37,7 +39,7 @@ public class Jugador
                 EngineLoop.Run(float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var s) ? s : 1f);
                 break;
             case "salir": Application.Quit(); break;
-            default: salida.AppendLine("Órdenes: pantalla, clic <botón>, tocar <objeto>, deslizar <barra> <valor>, tecla <KeyCode>, raton, mando [a], esperar <segundos>, salir"); break;
+            default: salida.AppendLine("Órdenes: pantalla, clic <botón>, tocar <objeto>, deslizar <barra> <valor>, encima [objeto], tecla <KeyCode>, raton, mando [a | palanca x y], esperar <segundos>, salir"); break;
         }
         if (!Application.quitRequested) EngineLoop.Run(PausaTrasOrden);
         salida.Append(Registro());
@@ -93,16 +95,34 @@ public class Jugador
         return boton.IsInteractable() ? "" : nombre + " no se puede pulsar";
     }
 
-    // Arrastrar una barra deslizante (volumen) hasta ese valor.
+    // Arrastrar con el ratón una barra (volumen, desplazamiento de la tienda) hasta ese valor.
     public static string Deslizar(string arg)
     {
         var partes = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        var barra = UnityEngine.Object.FindObjectsOfType<Slider>().FirstOrDefault(b => partes.Length == 2 && b.name == partes[0]);
+        var barra = UnityEngine.Object.FindObjectsOfType<Selectable>().FirstOrDefault(b => partes.Length == 2 && b.name == partes[0] && (b is Slider || b is Scrollbar));
         if (barra == null || !float.TryParse(partes[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var valor))
             return "Uso: deslizar <barra activa> <valor>";
         if (!barra.IsActive() || !barra.IsInteractable()) return partes[0] + " no se puede mover";
-        barra.value = valor;
+        Input.Press(KeyCode.Mouse0);
+        if (barra is Slider slider) slider.value = valor; else ((Scrollbar)barra).value = valor;
         return "";
+    }
+
+    // El ratón se queda encima de un objeto del mundo (OnMouseOver cada frame) hasta "encima" sin objeto (OnMouseExit).
+    static GameObject debajo;
+    static string Encima(string nombre)
+    {
+        if (debajo != null) debajo.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+        EngineLoop.BeforeUpdate -= Sobrevolar;
+        debajo = nombre == "" ? null : GameObject.Find(nombre);
+        if (debajo == null) return nombre == "" ? "" : "No hay ningún objeto activo llamado " + nombre;
+        debajo.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+        EngineLoop.BeforeUpdate += Sobrevolar;
+        return "";
+    }
+    static void Sobrevolar()
+    {
+        if (debajo != null) debajo.SendMessage("OnMouseOver", SendMessageOptions.DontRequireReceiver);
     }
 
     // Un clic de ratón sobre un objeto del mundo (áreas de edificios, lugares de eventos, partículas).
@@ -116,11 +136,14 @@ public class Jugador
         return "";
     }
 
-    // "mando" conecta un mando; "mando a" pulsa su botón A.
+    // "mando" conecta un mando; "mando a" pulsa su botón A; "mando palanca x y" inclina su palanca izquierda.
     static string Mando(string arg)
     {
         var mando = Gamepad.Conectar();
+        var partes = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (arg.Equals("a", StringComparison.OrdinalIgnoreCase)) mando.aButton.Pulsar();
+        else if (partes.Length == 3 && partes[0] == "palanca")
+            InputState.Change(mando.leftStick, new Vector2(float.Parse(partes[1], CultureInfo.InvariantCulture), float.Parse(partes[2], CultureInfo.InvariantCulture)));
         return "";
     }
 }

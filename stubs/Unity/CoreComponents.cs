@@ -58,7 +58,8 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public AudioClip(string name) { this.name = name; }
+        public float length;
+        public AudioClip(string name, float length = 0) { this.name = name; this.length = length; }
     }
 
     public class AudioSource : Behaviour
@@ -67,13 +68,16 @@ namespace UnityEngine
         public float volume = 1;
         public float pitch = 1;
         public bool loop;
-        public bool isPlaying { get; private set; }
+        bool playing;
+        float end;
+        /// <summary>A looping source plays until stopped; another one until its clip's length has passed.</summary>
+        public bool isPlaying => playing && (loop || Time.time < end);
         /// <summary>The last clip played as a one-shot (there is no sound device: this is its only trace).</summary>
         public AudioClip lastOneShot { get; private set; }
 
-        public void Play() => isPlaying = true;
-        public void PlayDelayed(float delay) => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() => PlayDelayed(0);
+        public void PlayDelayed(float delay) { playing = true; end = Time.time + delay + (clip != null ? clip.length : 0); }
+        public void Stop() => playing = false;
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) => lastOneShot = clip;
     }
 

@@ -50,8 +50,9 @@ namespace UnityEngine.InputSystem
         internal virtual void MakeCurrent() { }
         internal virtual void OnRemoved() { }
 
-        /// <summary>Called when a control of the device changed value (the device was used).</summary>
-        internal void Used() => InputSystem.DeviceUsed(this);
+        /// <summary>Called when a control of the device changed value (the device was used): as in Unity, the device
+        /// updated last becomes the current one of its kind.</summary>
+        internal void Used() { MakeCurrent(); InputSystem.DeviceUsed(this); }
     }
 
     public class Gamepad : InputDevice
@@ -228,11 +229,19 @@ namespace UnityEngine.InputSystem
             foreach (var m in s_Devices.OfType<Mouse>().Where(m => m.isSystemMouse).ToList()) m.MirrorCoreInput();
             if (Enum.GetValues(typeof(KeyCode)).Cast<KeyCode>().Any(UnityEngine.Input.GetKeyDown))
                 DeviceUsed(s_Devices.OfType<Mouse>().FirstOrDefault(m => m.isSystemMouse));
-            s_AfterUpdate?.Invoke();
+            Safe(s_AfterUpdate);
         }
 
         internal static event Action<InputDevice> deviceUsed;
-        internal static void DeviceUsed(InputDevice device) { if (device != null) deviceUsed?.Invoke(device); }
+        internal static void DeviceUsed(InputDevice device) { if (device != null) Safe(deviceUsed, device); }
+
+        /// <summary>Each listener in turn; as Unity's input system does, an exception is logged and the input goes on.</summary>
+        static void Safe(Delegate listeners, params object[] args)
+        {
+            foreach (var d in listeners?.GetInvocationList() ?? Array.Empty<Delegate>())
+                try { d.DynamicInvoke(args); }
+                catch (System.Reflection.TargetInvocationException e) { EngineLoop.LogException(e.InnerException ?? e); }
+        }
 
         /// <summary>Forgets every device, queued press and listener (with EngineLoop.Reset: the tests start from nothing).</summary>
         internal static void Reset()
