@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using TMPro;
+using UnityEngine.EventSystems;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -35,6 +36,14 @@ public static class Construir
         var b = Objeto<Button>(nombre, padre);
         if (destino != null) b.onClick.AddPersistentListener(destino, metodo, argumento);
         return b;
+    }
+
+    // El EventTrigger de un objeto del mundo: su clic (PointerClick) llama a ese método.
+    public static void AlHacerClic(GameObject go, UnityEngine.Object destino, string metodo)
+    {
+        var entrada = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+        entrada.callback.AddPersistentListener(destino, metodo);
+        go.AddComponent<EventTrigger>().triggers.Add(entrada);
     }
 
     // Un prefab: fuera de la escena, dormido, solo para Instantiate.

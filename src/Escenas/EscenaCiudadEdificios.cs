@@ -1,11 +1,10 @@
 using System.Reflection;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using static Construir;
 
-// Los edificios de la ciudad: cada área del mundo (un clic la abre, ClicArea) con su script y su tag, su ventana en el
+// Los edificios de la ciudad: cada área del mundo (un clic la abre, su EventTrigger) con su script y su tag, su ventana en el
 // canvas (textos, botones + y -, cerrar), sus animadores y los prefabs de las partículas de recursos.
 public partial class EscenaCiudad
 {
@@ -185,7 +184,7 @@ public partial class EscenaCiudad
         var area = Objeto("Area_" + nombre, mundo, tag);
         var e = area.AddComponent<T>();
         e.animator = area.AddComponent<Animator>();
-        area.AddComponent<ClicArea>().alHacerClic.AddPersistentListener(e, abrir);
+        AlHacerClic(area, e, abrir);
         var sprite = Objeto<SpriteRenderer>("Sprite_" + nombre, area.transform);
         sprite.gameObject.AddComponent<Animator>();
         e.edificioSprite = sprite;
@@ -222,12 +221,4 @@ public partial class EscenaCiudad
         p.curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
         p.sp = go.AddComponent<SpriteRenderer>();
     });
-}
-
-// Lo que en Unity hace el EventTrigger del área (PointerClick): el clic del ratón sobre el objeto llama a su método.
-public class ClicArea : MonoBehaviour
-{
-    public UnityEvent alHacerClic = new UnityEvent();
-
-    void OnMouseUpAsButton() => alHacerClic.Invoke();
 }

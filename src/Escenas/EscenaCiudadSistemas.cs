@@ -85,7 +85,7 @@ public partial class EscenaCiudad
             lugar.lugar = tipo;
             lugar.imagenesContador = contador;
             lugar.gameObject.AddComponent<SpriteRenderer>();
-            lugar.gameObject.AddComponent<ClicArea>().alHacerClic.AddPersistentListener(lugar, nameof(LugarEvento.clickMouse));
+            AlHacerClic(lugar.gameObject, lugar, nameof(LugarEvento.clickMouse));
             Poner(lugar, "spriteDuracion", Objeto<SpriteRenderer>("Duracion", lugar.transform));
         }
 

@@ -73,7 +73,7 @@ public class Jugador
     }
 
     // Los objetos del mundo que atienden al clic del ratón.
-    static bool SeTocan(MonoBehaviour m) => new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" }
+    static bool SeTocan(MonoBehaviour m) => (m is IPointerClickHandler && m is not Selectable) || new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" }
         .Any(n => m.GetType().GetMethod(n, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null);
 
     // La ruta de un objeto en la jerarquía ("Padre/Hijo").
@@ -133,6 +133,7 @@ public class Jugador
         go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
         return "";
     }
 

@@ -1,8 +1,10 @@
 // Stand-in for Unity's UnityEngine.EventSystems (no pointer raycasts): UIBehaviour, the EventSystem with the current
-// selection, the pointer event data and handlers, and ExecuteEvents, through which a click reaches a UI component
-// (an exception thrown by the handler is logged, as Unity's event system does, and the frame goes on).
+// selection, the pointer event data and handlers, the EventTrigger of a world object, and ExecuteEvents, through
+// which a click reaches a component (an exception thrown by the handler is logged, as Unity's event system does, and
+// the frame goes on).
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
@@ -77,6 +79,24 @@ namespace UnityEngine.EventSystems
                 catch (Exception e) { EngineLoop.LogException(e); }
             }
             return handlers.Count > 0;
+        }
+    }
+
+    public enum EventTriggerType { PointerClick = 4 }
+
+    /// <summary>Calls the entries' callbacks for the pointer events that reach the object (here: the click).</summary>
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler
+    {
+        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
+        [Serializable] public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
+
+        [SerializeField] List<Entry> m_Delegates = new List<Entry>();
+        public List<Entry> triggers => m_Delegates;
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            foreach (var e in m_Delegates)
+                if (e.eventID == EventTriggerType.PointerClick) e.callback.Invoke(eventData);
         }
     }
 }
