@@ -40,10 +40,14 @@ public static class Construir
 
     // El EventTrigger de un objeto del mundo: su clic (PointerClick) llama a ese método.
     public static void AlHacerClic(GameObject go, UnityEngine.Object destino, string metodo)
+        => AlEvento(go, EventTriggerType.PointerClick, destino, metodo);
+
+    // Una entrada más del EventTrigger del objeto (el puntero entra, sale o hace clic).
+    public static void AlEvento(GameObject go, EventTriggerType evento, UnityEngine.Object destino, string metodo)
     {
-        var entrada = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+        var entrada = new EventTrigger.Entry { eventID = evento };
         entrada.callback.AddPersistentListener(destino, metodo);
-        go.AddComponent<EventTrigger>().triggers.Add(entrada);
+        (go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>()).triggers.Add(entrada);
     }
 
     // Un prefab: fuera de la escena, dormido, solo para Instantiate.

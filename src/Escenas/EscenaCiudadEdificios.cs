@@ -1,6 +1,7 @@
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Construir;
 
@@ -185,6 +186,9 @@ public partial class EscenaCiudad
         var e = area.AddComponent<T>();
         e.animator = area.AddComponent<Animator>();
         AlHacerClic(area, e, abrir);
+        // El puntero encima la resalta (el basurero con sus propios métodos).
+        AlEvento(area, EventTriggerType.PointerEnter, e, e is Basureros ? nameof(Basureros.HighLight_Sprite) : nameof(Edificios.HighlightSprite));
+        AlEvento(area, EventTriggerType.PointerExit, e, e is Basureros ? nameof(Basureros.Normal_Sprite) : nameof(Edificios.NormalSprite));
         var sprite = Objeto<SpriteRenderer>("Sprite_" + nombre, area.transform);
         sprite.gameObject.AddComponent<Animator>();
         e.edificioSprite = sprite;

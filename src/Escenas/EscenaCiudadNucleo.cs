@@ -269,6 +269,10 @@ public partial class EscenaCiudad
         objetivos.objetoActivos = Ficha("ObjetivoActivo", false);
         objetivos.objetoPendientes = Ficha("ObjetivoPendiente", false);
         objetivos.objetoCompletados = Ficha("ObjetivoCompletado", true);
+        // La ficha completada lleva su etiqueta en el idioma de la escena, el que su Idiomas carga al despertar.
+        var completado = objetivos.objetoCompletados.transform.Find("Completado").GetComponent<TextMeshProUGUI>();
+        void Etiqueta() { EngineLoop.BeforeUpdate -= Etiqueta; completado.text = Idiomas.keysJSON["completado"]; }
+        EngineLoop.BeforeUpdate += Etiqueta;
         var boton = Boton("Boton_Objetivos", hud, objetivos, nameof(ObjetivosManager.AbrirVentanaObjetivos));
         objetivos.objetoContadorActivas = Objeto("ContadorObjetivos", boton.transform, activo: false);
         objetivos.contadorActivas = Texto("ObjetivosActivos", objetivos.objetoContadorActivas.transform);

@@ -33,6 +33,14 @@ public static class EscenaMenu
         var menu = Objeto<MenuPrincipal>("MenuPrincipal", canvas);
         menu.aS = menu.gameObject.AddComponent<AudioSource>();
         var opciones = Objeto<Opciones>("Opciones", canvas);
+        // Un botón del menú con su texto, y sus sonidos: el puntero encima (PlayMouseOver) y el clic (PlayClick).
+        TextMeshProUGUI BotonConTexto(string nombre, Transform padre, Object destino, string metodo)
+        {
+            var b = Boton(nombre, padre, destino, metodo);
+            b.onClick.AddPersistentListener(menu, nameof(MenuPrincipal.PlayClick));
+            AlEvento(b.gameObject, EventTriggerType.PointerEnter, menu, nameof(MenuPrincipal.PlayMouseOver));
+            return Texto(nombre + "_Texto", b.transform);
+        }
 
         var musica = Objeto<FadeMusica>("Musica");
         musica.musicaSource = musica.gameObject.AddComponent<AudioSource>();
@@ -88,9 +96,6 @@ public static class EscenaMenu
         opciones.muteToggle = Objeto<Toggle>("MuteToggle", ventana.transform);
         opciones.muteToggle.onValueChanged.AddPersistentListener(opciones, "TriggerMuteAudio");
         menu.mute_Text = Objeto<Text>("Mute_Texto", opciones.muteToggle.transform);
-        opciones.tooltips = Objeto<Toggle>("TooltipsToggle", ventana.transform);
-        opciones.tooltips.isOn = true;
-        opciones.tooltips.onValueChanged.AddPersistentListener(opciones, "Tooltips_Toggle");
         Boton("CerrarJuego", ventana.transform, opciones, "CerrarJuego");
         menu.cambiarIdioma_Text = BotonConTexto("AbrirVentanaIdiomas", ventana.transform, opciones, "AbrirVentanaIdiomas");
         opciones.ventanaIdiomas = Objeto("VentanaIdiomas", ventana.transform, activo: false);
@@ -115,6 +120,8 @@ public static class EscenaMenu
         creditos.bloque2 = Texto("Bloque2", contenido);
         creditos.bloque3 = Texto("Bloque3", contenido);
         creditos.botonTexto = BotonConTexto("Creditos_Cerrar", ventanaCreditos.transform, menu, "Creditos_Boton");
+        // Los botones de idioma también reescriben los créditos (Creditos.Texto), que solo su Start escribe.
+        foreach (var b in vi.GetComponentsInChildren<Button>(true)) b.onClick.AddPersistentListener(creditos, "Texto");
         Objeto<Scrollbar>("BarraCreditos", ventanaCreditos.transform).gameObject.AddComponent<ScrollbarReset>();
 
         // El fundido antes de cambiar de escena.
@@ -123,9 +130,6 @@ public static class EscenaMenu
 
         Rellenar(menu, opciones, creditos);
     }
-
-    static TextMeshProUGUI BotonConTexto(string nombre, Transform padre, Object destino, string metodo)
-        => Texto(nombre + "_Texto", Boton(nombre, padre, destino, metodo).transform);
 
     // Un volumen de 0.0001 a 1 (Opciones lo pasa a dB con Log10), arriba del todo al empezar.
     static Slider Deslizador(string nombre, Transform padre, Opciones opciones, string metodo)

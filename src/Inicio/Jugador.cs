@@ -59,7 +59,7 @@ public class Jugador
     public static string Pantalla()
     {
         var sb = new StringBuilder("== " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " ==\n");
-        foreach (var t in UnityEngine.Object.FindObjectsOfType<TMP_Text>().Where(t => t.enabled && t.text != ""))
+        foreach (var t in UnityEngine.Object.FindObjectsOfType<TMP_Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)))
             sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " / "));
         foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && t.text != ""))
             sb.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " / "));
@@ -108,15 +108,21 @@ public class Jugador
         return "";
     }
 
-    // El ratón se queda encima de un objeto del mundo (OnMouseOver cada frame) hasta "encima" sin objeto (OnMouseExit).
+    // El ratón se queda encima de un objeto (OnMouseOver cada frame) hasta "encima" sin objeto u otro (OnMouseExit);
+    // el puntero entra y sale también para su EventTrigger.
     static GameObject debajo;
     static string Encima(string nombre)
     {
-        if (debajo != null) debajo.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+        if (debajo != null)
+        {
+            debajo.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+            ExecuteEvents.Execute(debajo, new PointerEventData(EventSystem.current), ExecuteEvents.pointerExitHandler);
+        }
         EngineLoop.BeforeUpdate -= Sobrevolar;
         debajo = nombre == "" ? null : GameObject.Find(nombre);
         if (debajo == null) return nombre == "" ? "" : "No hay ningún objeto activo llamado " + nombre;
         debajo.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+        ExecuteEvents.Execute(debajo, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
         EngineLoop.BeforeUpdate += Sobrevolar;
         return "";
     }

@@ -56,6 +56,8 @@ namespace UnityEngine.EventSystems
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 
     public static class ExecuteEvents
     {
@@ -65,6 +67,10 @@ namespace UnityEngine.EventSystems
             (h, e) => h.OnPointerDown((PointerEventData)e);
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } =
             (h, e) => h.OnPointerClick((PointerEventData)e);
+        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } =
+            (h, e) => h.OnPointerEnter((PointerEventData)e);
+        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } =
+            (h, e) => h.OnPointerExit((PointerEventData)e);
 
         /// <summary>Sends the event to every component of that kind on the object; true if one took it.</summary>
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
@@ -82,10 +88,10 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public enum EventTriggerType { PointerClick = 4 }
+    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerClick = 4 }
 
-    /// <summary>Calls the entries' callbacks for the pointer events that reach the object (here: the click).</summary>
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler
+    /// <summary>Calls the entries' callbacks for the pointer events that reach the object (enter, exit and click).</summary>
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, IPointerExitHandler
     {
         [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
         [Serializable] public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
@@ -93,10 +99,14 @@ namespace UnityEngine.EventSystems
         [SerializeField] List<Entry> m_Delegates = new List<Entry>();
         public List<Entry> triggers => m_Delegates;
 
-        public virtual void OnPointerClick(PointerEventData eventData)
+        public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
+        public virtual void OnPointerEnter(PointerEventData eventData) => Execute(EventTriggerType.PointerEnter, eventData);
+        public virtual void OnPointerExit(PointerEventData eventData) => Execute(EventTriggerType.PointerExit, eventData);
+
+        void Execute(EventTriggerType id, BaseEventData eventData)
         {
             foreach (var e in m_Delegates)
-                if (e.eventID == EventTriggerType.PointerClick) e.callback.Invoke(eventData);
+                if (e.eventID == id) e.callback.Invoke(eventData);
         }
     }
 }

@@ -143,7 +143,7 @@ namespace UnityEngine.InputSystem
         }
 
         internal override void MakeCurrent() => s_Current = this;
-        internal override void OnRemoved() { if (s_Current == this) s_Current = null; }
+        internal override void OnRemoved() { if (s_Current == this) s_Current = InputSystem.SystemMouse; }
     }
 
     public static class InputSystem
@@ -228,9 +228,11 @@ namespace UnityEngine.InputSystem
             foreach (var change in queued) change();
             foreach (var m in s_Devices.OfType<Mouse>().Where(m => m.isSystemMouse).ToList()) m.MirrorCoreInput();
             if (Enum.GetValues(typeof(KeyCode)).Cast<KeyCode>().Any(UnityEngine.Input.GetKeyDown))
-                DeviceUsed(s_Devices.OfType<Mouse>().FirstOrDefault(m => m.isSystemMouse));
+                DeviceUsed(SystemMouse);
             Safe(s_AfterUpdate);
         }
+
+        internal static Mouse SystemMouse => s_Devices.OfType<Mouse>().FirstOrDefault(m => m.isSystemMouse);
 
         internal static event Action<InputDevice> deviceUsed;
         internal static void DeviceUsed(InputDevice device) { if (device != null) Safe(deviceUsed, device); }

@@ -9,7 +9,7 @@ namespace TMPro
     {
         [SerializeField] protected string m_text = "";
 
-        public virtual string text { get => m_text; set => m_text = value ?? ""; }
+        public virtual string text { get => m_text; set => m_text = value; }
 
         /// <summary>The alpha of the text's colour.</summary>
         public float alpha

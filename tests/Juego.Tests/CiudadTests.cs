@@ -38,6 +38,13 @@ public class CiudadTests
         j.Ejecutar("clic Granja_Destruir");
         j.Ejecutar("clic Granja_Cerrar");
         Assert.Equal(-1, B<Granja>().granjaSiguienteTurno);
+        j.Ejecutar("encima Area_Granja");
+        Assert.True(B<Granja>().animator.GetBool("H"));
+        j.Ejecutar("encima Area_Basurero");
+        Assert.False(B<Granja>().animator.GetBool("H"));
+        Assert.Equal(B<Basureros>().highlight, B<Basureros>().spriteRenderer.sprite);
+        j.Ejecutar("encima");
+        Assert.Equal(B<Basureros>().normal, B<Basureros>().spriteRenderer.sprite);
         j.Ejecutar("tocar Area_Basurero");
         j.Ejecutar("clic Basurero_Comprar");
         Assert.Equal(Balance.InicioDinero - Balance.BasureroCosto, R.dineroActual);
@@ -158,6 +165,7 @@ public class CiudadTests
         Assert.Equal("Objective completed!", obj.textoAnuncio.text);
         Assert.Equal(50, PlayerPrefs.GetInt("monedas"));
         Assert.Equal(2, obj.contenedorTerminados.transform.childCount);
+        Assert.Equal("Completed", Texto(obj.contenedorTerminados.transform.GetChild(1), "Completado"));
         EngineLoop.Run(4f);
         Assert.True(obj.checkActivo(9));
         Assert.Equal("New objective!", obj.textoAnuncio.text);

@@ -125,7 +125,6 @@ public class MenuTests
         Assert.True(Partida.Buscar<Opciones>().masterSlider.interactable);
 
         jugador.Ejecutar("clic MuteToggle");
-        jugador.Ejecutar("clic TooltipsToggle");
         Reiniciar();
         var opciones = Partida.Buscar<Opciones>();
         Assert.Equal(0.1f, opciones.masterSlider.value);
@@ -133,13 +132,6 @@ public class MenuTests
         Assert.Equal(-40f, Mezcla("MusicaVol"), 3);
         Assert.True(opciones.muteToggle.isOn);
         Assert.Equal(-80f, Mezcla("MasterVol"));
-
-        Partida.Cargar("NivelJuego", 2f);
-        Assert.False(TutorialTooltipController.tooltipsOn);
-        var tooltips = Partida.Buscar<TutorialTooltipController>();
-        tooltips.Show(tooltips.tooltips[0].id);
-        EngineLoop.Run(1f);
-        Assert.False(tooltips.tooltips[0].tarjeta.activeSelf);
         Partida.SinExcepciones();
     }
 
@@ -174,8 +166,11 @@ public class MenuTests
         jugador.Ejecutar("clic Boton_CambiarIdioma_es");
         Assert.Equal("Nueva partida", Menu.nuevaText.text);
         Assert.Equal("Silencio", Menu.mute_Text.text);
+        var creditos = Menu.ventanaCreditos.GetComponent<Creditos>();
+        Assert.Equal(("Una producción de", "¡Gracias por jugar!"), (creditos.texto1.text, creditos.bloque2.text));
         jugador.Ejecutar("clic Ingles_Boton");
         Assert.Equal("New game", Menu.nuevaText.text);
+        Assert.Equal("A production by", creditos.texto1.text);
         jugador.Ejecutar("clic Español_Boton");
         Assert.Equal("Opciones", Menu.opcionesText.text);
 

@@ -96,15 +96,27 @@ public class PartidaGuardadaEfectosTests : System.IDisposable
         Gamepad.current.aButton.Pulsar(); EngineLoop.Frame();
         Assert.True(Mouse.current.leftButton.isPressed);   // A es el clic del ratón virtual
         Assert.Equal("cursor_Click", cursor.GetComponent<Image>().sprite.name);
-        Partida.Cargar("NivelJuego", 1f);
+        j = Partida.Cargar("NivelJuego", 1f);
         Assert.Single(Object.FindObjectsOfType<CursorManager>());   // vive desde el menú y no se repite con cada carga
+        j.Ejecutar("mando palanca 0 1");                         // el cursor del mando sigue tras cambiar de escena
+        var nuevo = (RectTransform)Partida.Buscar<CursorPointerGamepad>().transform;
+        antes = nuevo.anchoredPosition;
+        EngineLoop.Run(0.2f);
+        Assert.True(nuevo.anchoredPosition.y > antes.y);
         Partida.SinExcepciones();
     }
 
     [Fact]
     public void Trabajo22_CapasDeMusicaBuclesYSonidosSueltos()
     {
+        var menu = Partida.Iniciar();
+        Assert.Contains("OVER", menu.Ejecutar("encima NuevaPartida_Boton"));
+        menu.Ejecutar("clic Creditos_Boton");
+        Assert.Equal(Partida.Buscar<MenuPrincipal>().okClick, Partida.Buscar<MenuPrincipal>().aS.lastOneShot);
+
         var j = Ciudad();
+        j.Ejecutar("encima Area_Granja");
+        Assert.True(Fuente("overGlowArea_Source").isPlaying);
         EngineLoop.Run(8f);
         Assert.Equal((0f, -80f), (Capa(2), Capa(3)));
         BajarOpinion(j);
@@ -134,8 +146,10 @@ public class PartidaGuardadaEfectosTests : System.IDisposable
         var heli = Partida.Buscar<Recursos>().helicoptero;
         Assert.False(heli.activeSelf);
         BajarOpinion(j);
+        Assert.Equal("heliIntro", Fuente("oneShot_Source").lastOneShot.name);
         EngineLoop.Run(10f);
         Assert.Equal(heli.GetComponent<HeliMovement>().posicionDentro, heli.transform.position);
+        Assert.StartsWith("helicoperoClips", Fuente("oneShot_Source").lastOneShot.name);
         Partida.Buscar<Recursos>().AumentarSocial(40);
         EngineLoop.Run(10f);
         Assert.False(heli.activeSelf);

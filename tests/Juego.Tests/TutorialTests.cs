@@ -115,6 +115,8 @@ public class TutorialTests
         j.Ejecutar("clic Opciones_Cerrar");
         Assert.Equal("false", PlayerPrefs.GetString("tooltips"));
 
+        Assert.True(Martin.asistenteDialogo.activeSelf);
+        j.Ejecutar("mando a");                                   // antes de que empiece a escribir: no lo traba
         EngineLoop.Run(2f);
         TerminarDialogo(j, "mando a");                           // la A del mando avanza y cierra el diálogo
         Assert.True(Objetivos.checkActivo(3));

@@ -8,6 +8,7 @@ public class ViajeTests
 {
     static string Escena => SceneManager.GetActiveScene().name;
     static string Texto(string clave) => (string)Idiomas.keysJSON[clave];
+    static AudioSource Sonido(string fuente) => GameObject.Find("SoundManager").transform.Find(fuente).GetComponent<AudioSource>();
 
     // Una partida de 2050 guardada como la escribe SaveData.Guardar (tutorial hecho, laboratorio construido).
     static Jugador Partida2050(params (string clave, float valor)[] cambios)
@@ -44,7 +45,9 @@ public class ViajeTests
     {
         var j = Partida2050(("temporitaActual", 60), ("dineroActual", 1234));
         j.Ejecutar("tocar Area_Laboratorio");
+        var ida = Sonido("viajeTiempo_Source");
         j.Ejecutar("clic Laboratorio_ViajeTemporal");
+        Assert.True(ida.isPlaying);
         EngineLoop.Run(1f);
         Assert.Equal("Nivel2020", Escena);
         Assert.Equal(10, PlayerPrefs.GetFloat("temporitaActual"));
@@ -55,7 +58,9 @@ public class ViajeTests
         for (int turno = 1; turno < 10; turno++) PasarTurno(j);
         Assert.Equal("1", restantes.text);
         Assert.Equal("Nivel2020", Escena);
+        var regreso = Sonido("viajeTiempoIn_Source");
         j.Ejecutar("clic PasarTurno");
+        Assert.True(regreso.isPlaying);
         EngineLoop.Run(6f);
 
         Assert.Equal("NivelJuego", Escena);

@@ -324,6 +324,7 @@ public class UI_Canvas : MonoBehaviour
             objetivosScript.TerminarObjetivoActivo(13, 0);
         }
         GameController.viajeTemporal = true;
+        SoundManager.ViajeTiempo_In_Play();
         StartCoroutine(CargarEscena("NivelJuego"));
     }
 

@@ -426,6 +426,7 @@ public class Laboratorio : Edificios
 		FindObjectOfType<SaveData>().Guardar();
 		objetivosScript.TerminarObjetivoActivo(10, 0);
 		CerrarLaboratorio();
+		SoundManager.ViajeTiempo_Play();
 		StartCoroutine(CargarNivel2020());
 	}
 	IEnumerator CargarNivel2020()

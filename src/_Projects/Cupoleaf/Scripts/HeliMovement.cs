@@ -10,17 +10,27 @@ public class HeliMovement : MonoBehaviour
     //Recursos lo pone cuando la opinion vuelve a subir: sale volando y se apaga
     [HideInInspector]
     public bool exit;
+    bool llego;
 
+    //Entra con su sonido de llegada y, al llegar, suena el helicoptero
     void OnEnable()
     {
         exit = false;
+        llego = false;
         transform.position = posicionFuera;
+        SoundManager.SonidoHelicopteroIntro_Play();
     }
 
     void Update()
     {
         Vector3 destino = exit ? posicionFuera : posicionDentro;
         transform.position = Vector3.MoveTowards(transform.position, destino, velocidad * Time.deltaTime);
+
+        if (!exit && !llego && transform.position == posicionDentro)
+        {
+            llego = true;
+            SoundManager.SonidoHelicoptero_Play();
+        }
 
         if (exit && transform.position == posicionFuera)
         {
