@@ -226,7 +226,7 @@ namespace UnityEngine.InputSystem
             var queued = s_Queued;
             s_Queued = new List<Action>();
             foreach (var change in queued) change();
-            foreach (var m in s_Devices.OfType<Mouse>().Where(m => m.isSystemMouse).ToList()) m.MirrorCoreInput();
+            SystemMouse?.MirrorCoreInput();
             if (Enum.GetValues(typeof(KeyCode)).Cast<KeyCode>().Any(UnityEngine.Input.GetKeyDown))
                 DeviceUsed(SystemMouse);
             Safe(s_AfterUpdate);

@@ -10,13 +10,11 @@ public class HeliMovement : MonoBehaviour
     //Recursos lo pone cuando la opinion vuelve a subir: sale volando y se apaga
     [HideInInspector]
     public bool exit;
-    bool llego;
 
-    //Entra con su sonido de llegada y, al llegar, suena el helicoptero
+    //Entra desde fuera con su sonido de entrada
     void OnEnable()
     {
         exit = false;
-        llego = false;
         transform.position = posicionFuera;
         SoundManager.SonidoHelicopteroIntro_Play();
     }
@@ -24,13 +22,12 @@ public class HeliMovement : MonoBehaviour
     void Update()
     {
         Vector3 destino = exit ? posicionFuera : posicionDentro;
+        bool llegando = !exit && transform.position != posicionDentro;
         transform.position = Vector3.MoveTowards(transform.position, destino, velocidad * Time.deltaTime);
 
-        if (!exit && !llego && transform.position == posicionDentro)
-        {
-            llego = true;
+        //Al llegar, suena el helicoptero
+        if (llegando && transform.position == posicionDentro)
             SoundManager.SonidoHelicoptero_Play();
-        }
 
         if (exit && transform.position == posicionFuera)
         {
