@@ -150,7 +150,12 @@ public class Jugador
         var partes = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (arg.Equals("a", StringComparison.OrdinalIgnoreCase)) mando.aButton.Pulsar();
         else if (partes.Length == 3 && partes[0] == "palanca")
-            InputState.Change(mando.leftStick, new Vector2(float.Parse(partes[1], CultureInfo.InvariantCulture), float.Parse(partes[2], CultureInfo.InvariantCulture)));
+        {
+            if (!float.TryParse(partes[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var x)
+                || !float.TryParse(partes[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var y))
+                return "Uso: mando palanca <x> <y>";
+            InputState.Change(mando.leftStick, new Vector2(x, y));
+        }
         return "";
     }
 }

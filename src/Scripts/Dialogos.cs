@@ -122,7 +122,7 @@ public class Dialogos : MonoBehaviour
         if (dialogoActivado)
         {
             cooldownCerrarVentana += 1 * Time.deltaTime;
-            if (cooldownCerrarVentana > 0.5f)
+            if (cooldownCerrarVentana > 0.5f && textoActual != null)
             {
                 //Compatibilidad con Mouse y Touch
                 if (Input.GetMouseButtonUp(0))
@@ -255,6 +255,7 @@ public class Dialogos : MonoBehaviour
 
         dialogoActivado = true;
         cooldownCerrarVentana = 0;
+        textoActual = null; //hasta que SeleccionarTexto lea el primer texto del nuevo dialogo
         progresoDialogo = 1; //1 siempre porque el ultimo solo cierra el dialogo
         StopAllCoroutines();
         StartCoroutine(SeleccionarTexto(1.2f)); //Corrutina para elegir entre los distintos textos del dialogo

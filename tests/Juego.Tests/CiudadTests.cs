@@ -75,10 +75,11 @@ public class CiudadTests
         j.Ejecutar("tocar Area_Fabrica");
         j.Ejecutar("clic Fabrica_Agregar");
         j.Ejecutar("clic Fabrica_Cerrar");
+        R.mejoraComprada[11] = true;   // granjas ONU: 500 de dinero por turno
         j.Ejecutar("clic PasarTurno");
         // Lo de este turno (la fábrica nueva produce desde el siguiente); dinero y comida esperan su reclamo.
         // Población +3 con la opinión entre 34 y 66; opinión -4 por los cuatro asentamientos.
-        Assert.Equal(new[] { 2000 - 30, 1500 - 40, 2000 - 40, 8000 - 470, 1500 + 180, 103, 46f },
+        Assert.Equal(new[] { 2000 - 30 + 500, 1500 - 40, 2000 - 40, 8000 - 470, 1500 + 180, 103, 46f },
             new[] { R.dineroActual, R.comidaActual, R.aguaPotableActual, R.aguaActual, R.aguaContaminadaActual, R.poblacionActual, R.poblacionOpinion });
         Assert.Equal(2, B<Fabrica>().fabricasActuales);
         var ui = B<UI_Canvas>();

@@ -90,6 +90,9 @@ public class EventosClimaTests
         R.aguaActual = 3001;
         Control.PasarTurno_Eventos();
         Assert.Equal("Refugiados", Control.LugarEventos.Single(l => l.EventoActivo()).EventoActual.key);
+        Control.DesactivarEventosActivos();
+        Control.PasarTurno_Eventos();   // el único que se puede dar ya salió: vuelve a salir
+        Assert.Equal("Refugiados", Control.LugarEventos.Single(l => l.EventoActivo()).EventoActual.key);
         Partida.SinExcepciones();
     }
 

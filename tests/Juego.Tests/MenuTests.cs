@@ -112,6 +112,11 @@ public class MenuTests
         jugador.Ejecutar("clic FondoCerrarOpcion");
         Assert.False(Menu.animVentana.GetBool("Anim"));
 
+        jugador.Ejecutar("deslizar MusicaSlider 0.5");
+        jugador.Ejecutar("clic MuteToggle");
+        jugador.Ejecutar("clic MuteToggle");   // solo la música cambió: el volumen general vuelve entero
+        Assert.Equal((0f, 1f), (Mezcla("MasterVol"), Partida.Buscar<Opciones>().masterSlider.value));
+
         jugador.Ejecutar("deslizar MasterSlider 0.1");
         jugador.Ejecutar("deslizar MusicaSlider 0.01");
         Assert.Equal(-20f, Mezcla("MasterVol"), 3);

@@ -144,12 +144,19 @@ public class TiendaMejorasTests
         var jugador = Empezar("NivelJuego");
         Assert.False(Partida.Buscar<UI_Canvas>().botonMejorasLabs.activeSelf);   // sin "labs" no hay botón
         jugador = Empezar("NivelJuego", ("labs", 1));
+        Partida.Buscar<Recursos>().piActuales = 80;
+        jugador.Ejecutar("clic MejorasLabs");
+        foreach (var mejora in new[] { "Mejora_0", "Mejora_1" })
+        {   // en 2050 se ven; se compran en 2020 (DesactivarBoton_If2050)
+            jugador.Ejecutar("clic " + mejora);
+            Assert.True(Partida.Buscar<Mejoras>().seleccionadoBloque.activeSelf && !Partida.Buscar<Mejoras>().botonComprar.activeSelf);
+        }
+
+        jugador = Partida.Cargar("Nivel2020", 2f);
         var (recursos, mejoras, objetivos) = (Partida.Buscar<Recursos>(), Partida.Buscar<Mejoras>(), Partida.Buscar<ObjetivosManager>());
         recursos.piActuales = 80;
         objetivos.ActivarObjetivo(12);
         jugador.Ejecutar("clic MejorasLabs");
-        jugador.Ejecutar("clic Mejora_0");
-        Assert.True(mejoras.seleccionadoBloque.activeSelf && !mejoras.botonComprar.activeSelf);   // DesactivarBoton_If2050
         jugador.Ejecutar("clic Mejora_1");
         jugador.Ejecutar("clic Seleccionado/Comprar");
         Assert.True(objetivos.checkTerminado(12));

@@ -133,7 +133,9 @@ public class TutorialTests
         Assert.False(Objetivos.checkActivo(3));
         Assert.Equal(1, GameController.SegmentoActual);
         Assert.Equal(1, PlayerPrefs.GetInt("tutorial"));
-        EngineLoop.Run(3.5f);
+        EngineLoop.Run(2.3f);
+        j.Ejecutar("mando a");                                   // el diálogo nuevo aún no escribe: ni el texto del anterior ni lo salta
+        EngineLoop.Run(0.7f);
         Assert.StartsWith(Martin.textoAsistente.text, Texto("dialogo5p1"));
         TerminarDialogo(j, "mando a");
         Assert.True(Objetivos.checkActivo(8));

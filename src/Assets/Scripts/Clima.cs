@@ -347,7 +347,7 @@ public class Clima : MonoBehaviour
         int valor2 = Random.Range(0,2);
         if(valor2 == 0)
         {
-            numero += 144110222.ToString();
+            numero += "0144110222";
         }
         if(valor2 == 1)
         {
@@ -357,7 +357,7 @@ public class Clima : MonoBehaviour
         int valor3 = Random.Range(0,2);
         if(valor3 == 0)
         {
-            numero += 220020222.ToString();
+            numero += "0220020222";
         }
         if(valor3 == 1)
         {
@@ -391,7 +391,7 @@ public class Clima : MonoBehaviour
         int valor2 = Random.Range(0,2);
         if(valor2 == 0)
         {
-            numero += 101033022.ToString();
+            numero += "0101033022";
         }
         if(valor2 == 1)
         {
@@ -401,7 +401,7 @@ public class Clima : MonoBehaviour
         int valor3 = Random.Range(0,2);
         if(valor3 == 0)
         {
-            numero += 220550222.ToString();
+            numero += "0220550222";
         }
         if(valor3 == 1)
         {

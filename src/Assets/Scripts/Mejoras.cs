@@ -187,7 +187,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(true);
             listaMarcasCompradoIconos[idMejora].SetActive(true);
             seleccionadoBloque.SetActive(true);
-            tickComprado.SetActive(false);
+            tickComprado.SetActive(true);
         }
 
         DesactivarBoton_If2050();
@@ -235,6 +235,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_2()
@@ -279,6 +281,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_3()
@@ -323,6 +327,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_4()
@@ -367,6 +373,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_5()
@@ -411,6 +419,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_6()
@@ -455,6 +465,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_7()
@@ -499,6 +511,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_8()
@@ -543,6 +557,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_9()
@@ -587,6 +603,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_10()
@@ -632,6 +650,8 @@ public class Mejoras : MonoBehaviour
             tickComprado.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_11()
@@ -676,6 +696,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_12()
@@ -719,6 +741,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_13()
@@ -763,6 +787,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
 
     public void Mejora_14()
@@ -807,6 +833,8 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             tickComprado.SetActive(true);
         }
+
+        DesactivarBoton_If2050();
     }
     #endregion
 

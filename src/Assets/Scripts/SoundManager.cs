@@ -136,6 +136,7 @@ public class SoundManager : MonoBehaviour
             valorFadeCapa1 -= 1f * Time.deltaTime * fadeMuy;
         }
 
+        fadeMuy = 0.1f;
         if (musicaCapa2 && valorFadeCapa2 <= 1f)
         {
             if (valorFadeCapa2 < 0.4f)
@@ -151,6 +152,7 @@ public class SoundManager : MonoBehaviour
             valorFadeCapa2 -= 1f * Time.deltaTime * fadeMuy;
         }
 
+        fadeMuy = 0.1f;
         if (musicaCapa3 && valorFadeCapa3 <= 1f)
         {
             if (valorFadeCapa3 < 0.4f)
@@ -176,7 +178,7 @@ public class SoundManager : MonoBehaviour
             else
                 musicaCapa2 = true;
 
-            audioMixer.SetFloat("MusicaCapa2", 80);
+            audioMixer.SetFloat("MusicaCapa2", -80);
         }
     }
 

@@ -284,10 +284,10 @@ public class Turnos : MonoBehaviour
         recursosScript.comidaActual += casasScript.comidaSiguienteTurnoCasa + comidaPlus;
         granjaScript.comidaAcumulada += granjaScript.comidaSiguienteTurnoGranja;
 
-        recursosScript.dineroActual += potabScript.dineroSiguienteTurnoPotab + labScript.dineroSiguienteTurno + dineroExtraPotabilizacion + dineroExtraFabricas;
+        recursosScript.dineroActual += potabScript.dineroSiguienteTurnoPotab + labScript.dineroSiguienteTurno + dineroExtraPotabilizacion + dineroExtraFabricas + dineroExtraGranja;
         fabricasScript.dineroAcumulado += fabricasScript.dineroSiguienteTurnoFabrica;
 
-        recursosScript.aguaPotableActual += casasScript.aguaPotabSiguienteTurnoCasa + recursosScript.aguaPotableExtraSiguienteTurno + dineroExtraGranja;
+        recursosScript.aguaPotableActual += casasScript.aguaPotabSiguienteTurnoCasa + recursosScript.aguaPotableExtraSiguienteTurno;
         potabScript.aguaPotabAcumulada += potabScript.aguaPotableSiguienteTurnoPotab * recursosScript.multiplicadorPotable;
 
         recursosScript.aguaActual += recursosScript.aguaSiguienteTurno + aguaExtraContaminacion + aguaExtraPotable + aguaExtraFabricas + aguaDescontarCasas;
@@ -456,7 +456,7 @@ public class Turnos : MonoBehaviour
         {
             recursosScript.poblacionActual += -5;
         }
-        if (recursosScript.poblacionOpinion >= 34 && recursosScript.poblacionOpinion <= 66)
+        if (recursosScript.poblacionOpinion > 33 && recursosScript.poblacionOpinion < 67)
         {
             recursosScript.poblacionActual += 3;
         }

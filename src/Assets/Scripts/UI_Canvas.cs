@@ -108,7 +108,7 @@ public class UI_Canvas : MonoBehaviour
             temporitaPuntos_Text.text = recursosScript.temporitaActual.ToString();
         }
 
-        float aguaTotal = recursosScript.aguaActual + recursosScript.aguaPotableActual + recursosScript.aguaContaminadaActual;
+        float aguaTotal = Mathf.Max(1f, recursosScript.aguaActual + recursosScript.aguaPotableActual + recursosScript.aguaContaminadaActual);
         vasoAgua.Actualizar(recursosScript.aguaContaminadaActual / aguaTotal, recursosScript.aguaActual / aguaTotal);
     }
 

@@ -241,7 +241,7 @@ public class Casas : Edificios
         if (recursos.comidaActual > 0)
         {
             comidaSiguienteTurnoCasa = gastoCasa_Comida * casasActuales;
-            emergenciaAgua_Icono.SetActive(false);
+            emergenciaAgua_Icono.SetActive(recursos.aguaPotableActual <= 0);
             edificioActivo = true;
             EstadoActivo_Marca(true);
         }

@@ -345,7 +345,7 @@ public class SaveData : MonoBehaviour
 
             #region Laboratorio
             
-            laboratorio.labConstruido = true;
+            laboratorio.labConstruido = PlayerPrefs.GetInt("labConstruido2020") == 1;
             laboratorio.labActuales = PlayerPrefs.GetFloat("labActuales2020");
             laboratorio.puntosAcumulado = PlayerPrefs.GetFloat("puntosAcumulado");
             laboratorio.cientificosActuales = PlayerPrefs.GetFloat("cientificosTrabajando");

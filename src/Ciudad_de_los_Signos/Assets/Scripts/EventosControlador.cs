@@ -439,6 +439,13 @@ public class EventosControlador : MonoBehaviour
             }
         }
 
+        //Los eventos que se pueden dar ya se jugaron todos: se vacia el historial y se vuelve a buscar
+        if (_eventosAnteriores.Count > 0)
+        {
+            _eventosAnteriores.Clear();
+            return ObtenerEventoDisponibleRandom();
+        }
+
         return null;
     }
 

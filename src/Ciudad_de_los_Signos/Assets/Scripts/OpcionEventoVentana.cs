@@ -49,6 +49,11 @@ public class OpcionEventoVentana : MonoBehaviour
         for (int i = 0; i < _opcion.variables.Count; i++)
         {
             var variable = _opcion.variables[i];
+            if (variable.valorTipo == ValorTipo.Parametro)
+            {
+                variable.valor = _evento.GetParametro(variable.parametro).GetInt();
+            }
+
             if (variable.valor == 0 && variable.valorTipo == ValorTipo.Numerico)
             {
                 continue;
@@ -123,10 +128,6 @@ public class OpcionEventoVentana : MonoBehaviour
                 botonOpcion.interactable = false;
                 text.color = colorNoSuficiente;
                 recompensaText.color = colorNoSuficiente;
-            }
-            if (variable.valorTipo == ValorTipo.Parametro)
-            {
-                variable.valor = _evento.GetParametro(variable.parametro).GetInt();
             }
 
             switch (variable.valorTipo)

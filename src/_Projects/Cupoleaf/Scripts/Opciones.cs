@@ -187,7 +187,7 @@ public class Opciones : MonoBehaviour
         }
         else if (muteToggle.isOn == false)
         {
-            if (PlayerPrefs.GetInt("CambioVolumen") == 1)
+            if (PlayerPrefs.GetInt("CambioVolumenMaster") == 1)
             {
                 audioMixer.SetFloat("MasterVol", PlayerPrefs.GetFloat("MasterVol"));
                 masterSlider.value = PlayerPrefs.GetFloat("MasterSlider");

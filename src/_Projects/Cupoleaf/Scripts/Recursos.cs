@@ -125,11 +125,11 @@ public class Recursos : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        porcentajeAguaActual = ((0f + aguaActual) - 0f) / ((0f + aguaActual + aguaPotableActual + aguaContaminadaActual) - 0f);
+        porcentajeAguaActual = ((0f + aguaActual) - 0f) / Mathf.Max(1f, (0f + aguaActual + aguaPotableActual + aguaContaminadaActual) - 0f);
 
-        porcentajeAguaPotableActual = ((0f + aguaPotableActual) - 0f) / ((0f + aguaActual + aguaPotableActual + aguaContaminadaActual) - 0f);
+        porcentajeAguaPotableActual = ((0f + aguaPotableActual) - 0f) / Mathf.Max(1f, (0f + aguaActual + aguaPotableActual + aguaContaminadaActual) - 0f);
 
-        porcentajeAguaContaminadaActual = ((0f + aguaContaminadaActual) - 0f) / ((0f + aguaActual + aguaPotableActual + aguaContaminadaActual) - 0f);
+        porcentajeAguaContaminadaActual = ((0f + aguaContaminadaActual) - 0f) / Mathf.Max(1f, (0f + aguaActual + aguaPotableActual + aguaContaminadaActual) - 0f);
 
         if (poblacionActual > poblacionMaxima)                                                                            //EXCESO DE POBLACIÓN
         {
@@ -204,7 +204,7 @@ public class Recursos : MonoBehaviour
           
         }
 
-        if (poblacionOpinion >= 34 && poblacionOpinion <= 66)
+        if (poblacionOpinion > 33 && poblacionOpinion < 67)
         {
             caraSocial.sprite = caraOk;
 
