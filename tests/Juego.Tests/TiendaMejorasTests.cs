@@ -144,7 +144,6 @@ public class TiendaMejorasTests
         var jugador = Empezar("NivelJuego");
         Assert.False(Partida.Buscar<UI_Canvas>().botonMejorasLabs.activeSelf);   // sin "labs" no hay botón
         jugador = Empezar("NivelJuego", ("labs", 1));
-        Partida.Buscar<Recursos>().piActuales = 80;
         jugador.Ejecutar("clic MejorasLabs");
         foreach (var mejora in new[] { "Mejora_0", "Mejora_1" })
         {   // en 2050 se ven; se compran en 2020 (DesactivarBoton_If2050)
