@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 7: la ciudad de 2050 (trabajos 8, 9, 10, 13 y 14 de JOBS.md), jugada como en la consola.
+// La ciudad de 2050, jugada como en la consola.
 public class CiudadTests
 {
     static T B<T>() where T : Object => Partida.Buscar<T>();
@@ -24,7 +24,7 @@ public class CiudadTests
     static void Turno(Jugador j) { j.Ejecutar("clic PasarTurno"); EngineLoop.Run(12f); }
 
     [Fact]
-    public void Trabajo8_VentanasYBotonesDeLosEdificios()
+    public void VentanasYBotonesDeLosEdificios()
     {
         var j = Ciudad();
         j.Ejecutar("tocar Area_Fabrica");
@@ -69,7 +69,7 @@ public class CiudadTests
     }
 
     [Fact]
-    public void Trabajo9_PasarTurnoYSaltarLasParticulas()
+    public void PasarTurnoYSaltarLasParticulas()
     {
         var j = Ciudad();
         j.Ejecutar("tocar Area_Fabrica");
@@ -98,7 +98,7 @@ public class CiudadTests
     }
 
     [Fact]
-    public void Trabajo10_ReclamarLoProducidoGuarda()
+    public void ReclamarLoProducidoGuarda()
     {
         var j = Ciudad();
         j.Ejecutar("tocar Area_Basurero");
@@ -120,7 +120,7 @@ public class CiudadTests
     }
 
     [Fact]
-    public void Trabajo13_RegistroMasNuevoPrimero_YConLaAlcaldiaTrasReiniciar()
+    public void RegistroMasNuevoPrimero_YConLaAlcaldiaTrasReiniciar()
     {
         var j = Ciudad(() => PlayerPrefs.SetString("semanaNumero2050", "0200000000000"));
         Turno(j);
@@ -149,7 +149,7 @@ public class CiudadTests
     }
 
     [Fact]
-    public void Trabajo14_ObjetivosYSusMonedas()
+    public void ObjetivosYSusMonedas()
     {
         var j = Ciudad(() => { PlayerPrefs.SetInt("activo8", 1); PlayerPrefs.SetInt("terminado3", 1); });
         var obj = B<ObjetivosManager>();

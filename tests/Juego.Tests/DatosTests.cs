@@ -6,7 +6,7 @@ using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: los textos que el código lee están en los dos idiomas, también los de las definiciones de eventos.
+// Los textos que el código lee están en los dos idiomas, también los de las definiciones de eventos.
 public class DatosTests
 {
     static readonly JSONNode idiomas = JSONNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "languages.json")));

@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: los eventos de la ciudad y el clima (trabajos 11 y 12 de JOBS.md), jugados como en la consola.
+// Los eventos de la ciudad y el clima, jugados como en la consola.
 public class EventosClimaTests
 {
     static EventosControlador Control => Partida.Buscar<EventosControlador>();
@@ -27,7 +27,7 @@ public class EventosClimaTests
     static void Turno(Jugador j) { j.Ejecutar("clic PasarTurno"); EngineLoop.Run(12f); }
 
     [Fact]
-    public void Trabajo11_EventoApareceSeAbreYSeElige()
+    public void EventoApareceSeAbreYSeElige()
     {
         var j = Ciudad();
         foreach (var e in Control.Eventos) e.desactivado = e.key != "Refugiados";
@@ -57,7 +57,7 @@ public class EventosClimaTests
     }
 
     [Fact]
-    public void Trabajo11_EventoViejoDeTresOpciones()
+    public void EventoViejoDeTresOpciones()
     {
         var j = Ciudad();
         var viejo = Partida.Buscar<Eventos>();
@@ -150,7 +150,7 @@ public class EventosClimaTests
     }
 
     [Fact]
-    public void Trabajo12_SemanaDelClimaIconosYDiaSoleado()
+    public void SemanaDelClimaIconosYDiaSoleado()
     {
         var j = Ciudad("0120000000000");
         var clima = Partida.Buscar<Clima>();

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 6: el menú principal (trabajos 1-6 de JOBS.md), jugado como en la consola.
+// El menú principal, jugado como en la consola.
 public class MenuTests
 {
     static MenuPrincipal Menu => Partida.Buscar<MenuPrincipal>();
@@ -21,7 +21,7 @@ public class MenuTests
     static float Mezcla(string grupo) { EscenaMenu.Mezclador.GetFloat(grupo, out var v); return v; }
 
     [Fact]
-    public void Trabajo1_TextosYContinuar()
+    public void TextosYContinuar()
     {
         Partida.Iniciar();
         Assert.Equal("New game", Menu.nuevaText.text);
@@ -35,7 +35,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Trabajo2_NuevaPartidaConDificultadHastaEl2050()
+    public void NuevaPartidaConDificultadHastaEl2050()
     {
         var jugador = Partida.Iniciar();
         PlayerPrefs.SetInt("dataGuardada", 1);
@@ -85,7 +85,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Trabajo3_ContinuarCargaLaPartidaGuardada()
+    public void ContinuarCargaLaPartidaGuardada()
     {
         Partida.Iniciar("NivelJuego", 2f);
         Partida.Buscar<Recursos>().dineroActual = 1234;
@@ -103,7 +103,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Trabajo4_OpcionesSeGuardan()
+    public void OpcionesSeGuardan()
     {
         var jugador = Partida.Iniciar();
         jugador.Ejecutar("clic Opciones_Boton");
@@ -141,7 +141,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Trabajo4_OpcionesEnLaPartida()
+    public void OpcionesEnLaPartida()
     {
         Partida.Iniciar();
         PlayerPrefs.SetInt("PrimerDialogo", 1);   // Martín ya habló: mientras habla, Esc no abre nada
@@ -164,7 +164,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Trabajo5_Idioma()
+    public void Idioma()
     {
         var jugador = Partida.Iniciar();
         jugador.Ejecutar("clic AbrirVentanaIdiomas");
@@ -189,7 +189,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Trabajo6_CreditosEnlacesYSalir()
+    public void CreditosEnlacesYSalir()
     {
         var jugador = Partida.Iniciar();
         jugador.Ejecutar("clic Creditos_Boton");

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 12: partida guardada, cámara y cursor, sonido y efectos de escena (trabajos 20-23 de JOBS.md).
+// Partida guardada, cámara y cursor, sonido y efectos de escena.
 public class PartidaGuardadaEfectosTests : System.IDisposable
 {
     // Cada prueba es un programa recién empezado (y deja los estáticos del juego como al empezar, para las demás).
@@ -31,7 +31,7 @@ public class PartidaGuardadaEfectosTests : System.IDisposable
     static void BajarOpinion(Jugador j) { Partida.Buscar<Eventos>().idEvento = 2; j.Ejecutar("tocar Eventos"); j.Ejecutar("clic Eventos_Opcion1"); }
 
     [Fact]
-    public void Trabajo20_ReclamarGuardaYAlReiniciarContinua()
+    public void ReclamarGuardaYAlReiniciarContinua()
     {
         var j = Partida.Iniciar("JuegoPrimeraVez");
         var martin = Partida.Buscar<Dialogos>();
@@ -64,7 +64,7 @@ public class PartidaGuardadaEfectosTests : System.IDisposable
     }
 
     [Fact]
-    public void Trabajo21_CamaraCursorYMando()
+    public void CamaraCursorYMando()
     {
         var j = Ciudad();
         var cam = Partida.Buscar<Camara>();
@@ -107,7 +107,7 @@ public class PartidaGuardadaEfectosTests : System.IDisposable
     }
 
     [Fact]
-    public void Trabajo22_CapasDeMusicaBuclesYSonidosSueltos()
+    public void CapasDeMusicaBuclesYSonidosSueltos()
     {
         var menu = Partida.Iniciar();
         Assert.Contains("OVER", menu.Ejecutar("encima NuevaPartida_Boton"));
@@ -140,7 +140,7 @@ public class PartidaGuardadaEfectosTests : System.IDisposable
     }
 
     [Fact]
-    public void Trabajo23_EfectosDeLaCiudad()
+    public void EfectosDeLaCiudad()
     {
         var j = Ciudad();
         var heli = Partida.Buscar<Recursos>().helicoptero;
@@ -197,7 +197,7 @@ public class PartidaGuardadaEfectosTests : System.IDisposable
     }
 
     [Fact]
-    public void Trabajo23_MarcaDeDificultadYFundidoDeLaMusica()
+    public void MarcaDeDificultadYFundidoDeLaMusica()
     {
         var j = Partida.Iniciar();
         var marca = Partida.Buscar<MenuPrincipal>().Marca_Seleccinado.transform;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Trabajos 15 y 16: la tienda (edificios especiales y paquetes con monedas) y las mejoras (puntos de investigación),
+// La tienda (edificios especiales y paquetes con monedas) y las mejoras (puntos de investigación),
 // con las placas de la alcaldía, la ventana de cambios de la ciudad y el río.
 public class TiendaMejorasTests
 {
@@ -22,7 +22,7 @@ public class TiendaMejorasTests
         .First(b => b.transform.Find("Titulo/Nombre").GetComponent<TextMeshProUGUI>().text == titulo).transform;
 
     [Fact]
-    public void Trabajo15_TiendaVendeEdificiosYPaquetes()
+    public void TiendaVendeEdificiosYPaquetes()
     {
         var jugador = Empezar("NivelJuego", ("monedas", 1000));
         var recursos = Partida.Buscar<Recursos>();
@@ -97,7 +97,7 @@ public class TiendaMejorasTests
     }
 
     [Fact]
-    public void Trabajo16_MejoraCompradaEn2020CambiaLaCiudadDe2050()
+    public void MejoraCompradaEn2020CambiaLaCiudadDe2050()
     {
         Partida.Iniciar("NivelJuego", 2f);
         Partida.Buscar<SaveData>().Guardar();

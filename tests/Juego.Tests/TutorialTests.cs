@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8: el tutorial de Martín (trabajo 7 de JOBS.md), jugado desde una partida nueva como en la consola.
+// El tutorial de Martín, jugado desde una partida nueva como en la consola.
 public class TutorialTests
 {
     static Dialogos Martin => Partida.Buscar<Dialogos>();
@@ -29,7 +29,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void Trabajo7_TutorialCompletoHastaContinuar()
+    public void TutorialCompletoHastaContinuar()
     {
         var j = Partida.Iniciar("JuegoPrimeraVez");
         Assert.False(Martin.asistenteDialogo.activeSelf);

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 11: el viaje a 2020, el nivel 2020, la ciudad ecológica y el final (trabajos 17-19 de JOBS.md).
+// El viaje a 2020, el nivel 2020, la ciudad ecológica y el final.
 public class ViajeTests
 {
     static string Escena => SceneManager.GetActiveScene().name;
@@ -41,7 +41,7 @@ public class ViajeTests
     }
 
     [Fact]
-    public void Trabajo17_ViajeA2020DiezTurnosYRegreso()
+    public void ViajeA2020DiezTurnosYRegreso()
     {
         var j = Partida2050(("temporitaActual", 60), ("dineroActual", 1234));
         j.Ejecutar("tocar Area_Laboratorio");
@@ -85,7 +85,7 @@ public class ViajeTests
     }
 
     [Fact]
-    public void Trabajo18_Nivel2020LaboratorioYConciencia()
+    public void Nivel2020LaboratorioYConciencia()
     {
         var j = Partida2050();
         j = Partida.Cargar("Nivel2020");
@@ -138,7 +138,7 @@ public class ViajeTests
     }
 
     [Fact]
-    public void Trabajo19_CiudadEcologicaBarcoYFinal()
+    public void CiudadEcologicaBarcoYFinal()
     {
         var j = Partida2050(("terminado16", 1), ("terminado23", 1));
         for (int turno = 0; turno < 3; turno++) PasarTurno(j);
