@@ -151,7 +151,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 0;
         costoMejora = 20;
-        int limitCabana = 0;
+        int progresionNecesaria = 0;
 
         string mejora0Titulo = Idiomas.keysJSON["mejora0Titulo"].ToString();
         string mejora0Desc = Idiomas.keysJSON["mejora0Desc"].ToString();
@@ -167,7 +167,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= limitCabana)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -197,7 +197,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 1;
         costoMejora = 20;
-        int MaxGasoductos = 0;
+        int progresionNecesaria = 0;
 
         string mejora1Titulo = Idiomas.keysJSON["mejora1Titulo"].ToString();
         string mejora1Desc = Idiomas.keysJSON["mejora1Desc"].ToString();
@@ -213,7 +213,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= MaxGasoductos)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -243,7 +243,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 2;
         costoMejora = 20;
-        int MaxGasoductos = 0;
+        int progresionNecesaria = 0;
 
         string mejora2Titulo = Idiomas.keysJSON["mejora2Titulo"].ToString();
         string mejora2Desc = Idiomas.keysJSON["mejora2Desc"].ToString();
@@ -259,7 +259,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= MaxGasoductos)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -289,7 +289,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 3;
         costoMejora = 60;
-        int MaxFabricasNucleares = 1;
+        int progresionNecesaria = 1;
 
         string mejora3Titulo = Idiomas.keysJSON["mejora3Titulo"].ToString();
         string mejora3Desc = Idiomas.keysJSON["mejora3Desc"].ToString();
@@ -305,7 +305,7 @@ public class Mejoras : MonoBehaviour
             seleccionadoBloque.SetActive(true);
             costoSeleccionado.text = costoMejora.ToString();
 
-            if (progresionSkillTree >= MaxFabricasNucleares)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -335,7 +335,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 4;
         costoMejora = 30;
-        int limitHospitales = 2;
+        int progresionNecesaria = 2;
 
         string mejora4Titulo = Idiomas.keysJSON["mejora4Titulo"].ToString();
         string mejora4Desc = Idiomas.keysJSON["mejora4Desc"].ToString();
@@ -351,7 +351,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= limitHospitales)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -381,7 +381,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 5;
         costoMejora = 30;
-        int limitHospitales = 2;
+        int progresionNecesaria = 2;
 
         string mejora5Titulo = Idiomas.keysJSON["mejora5Titulo"].ToString();
         string mejora5Desc = Idiomas.keysJSON["mejora5Desc"].ToString();
@@ -397,7 +397,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= limitHospitales)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -427,7 +427,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 6;
         costoMejora = 30;
-        int limitHospitales = 2;
+        int progresionNecesaria = 2;
 
         string mejora6Titulo = Idiomas.keysJSON["mejora6Titulo"].ToString();
         string mejora6Desc = Idiomas.keysJSON["mejora6Desc"].ToString();
@@ -443,7 +443,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= limitHospitales)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -473,7 +473,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 7;
         costoMejora = 70;
-        int limitPlantasUso = 3;
+        int progresionNecesaria = 3;
 
         string mejora7Titulo = Idiomas.keysJSON["mejora7Titulo"].ToString();
         string mejora7Desc = Idiomas.keysJSON["mejora7Desc"].ToString();
@@ -489,7 +489,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= limitPlantasUso)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -519,7 +519,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 8;
         costoMejora = 70;
-        int limitPlantasUso = 4;
+        int progresionNecesaria = 4;
 
         string mejora8Titulo = Idiomas.keysJSON["mejora8Titulo"].ToString();
         string mejora8Desc = Idiomas.keysJSON["mejora8Desc"].ToString();
@@ -535,7 +535,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= limitPlantasUso)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -565,7 +565,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 9;
         costoMejora = 70;
-        int limitPlantasUso = 4;
+        int progresionNecesaria = 4;
 
         string mejora9Titulo = Idiomas.keysJSON["mejora9Titulo"].ToString();
         string mejora9Desc = Idiomas.keysJSON["mejora9Desc"].ToString();
@@ -581,7 +581,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= limitPlantasUso)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -611,7 +611,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 10;
         costoMejora = 70;
-        int limitPlantasUso = 4;
+        int progresionNecesaria = 4;
 
         string mejora10Titulo = Idiomas.keysJSON["mejora10Titulo"].ToString();
         string mejora10Desc = Idiomas.keysJSON["mejora10Desc"].ToString();
@@ -627,7 +627,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= limitPlantasUso)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -658,7 +658,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 11;
         costoMejora = 70;
-        int limitPlantasUso = 5;
+        int progresionNecesaria = 5;
 
         string mejora11Titulo = Idiomas.keysJSON["mejora11Titulo"].ToString();
         string mejora11Desc = Idiomas.keysJSON["mejora11Desc"].ToString();
@@ -674,7 +674,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= limitPlantasUso)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -704,7 +704,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 12;
         costoMejora = 90;
-        int limitHacienda = 6;
+        int progresionNecesaria = 6;
         string mejora12Titulo = Idiomas.keysJSON["mejora12Titulo"].ToString();
         string mejora12Desc = Idiomas.keysJSON["mejora12Desc"].ToString();
 
@@ -719,7 +719,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= limitHacienda)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -749,7 +749,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 13;
         costoMejora = 90;
-        int limitFinal = 6;
+        int progresionNecesaria = 6;
 
         string mejora13Titulo = Idiomas.keysJSON["mejora13Titulo"].ToString();
         string mejora13Desc = Idiomas.keysJSON["mejora13Desc"].ToString();
@@ -765,7 +765,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= limitFinal)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -795,7 +795,7 @@ public class Mejoras : MonoBehaviour
     {//Si ya se compro no se deja comprarlo de nuevo.
         idMejora = 14;
         costoMejora = 100;
-        int limitFinal = 7;
+        int progresionNecesaria = 7;
 
         string mejora14Titulo = Idiomas.keysJSON["mejora14Titulo"].ToString();
         string mejora14Desc = Idiomas.keysJSON["mejora14Desc"].ToString();
@@ -811,7 +811,7 @@ public class Mejoras : MonoBehaviour
             marcaComprado.SetActive(false);
             seleccionadoBloque.SetActive(true);
 
-            if (progresionSkillTree >= limitFinal)
+            if (progresionSkillTree >= progresionNecesaria)
             {//Activa el botón solo si hay suficiente progreso
                 botonComprar.SetActive(true);
             }
@@ -933,15 +933,15 @@ public class Mejoras : MonoBehaviour
                 var aguaActual = PlayerPrefs.GetFloat("aguaActual");
                 var aguaContaminada = PlayerPrefs.GetFloat("aguaContaminadaActual");
 
-                var mitadAguaContaminada2 = (int)(aguaContaminada * 0.50f);
-                PlayerPrefs.SetFloat("aguaActual", aguaActual + mitadAguaContaminada2);
-                PlayerPrefs.SetFloat("aguaContaminadaActual", aguaContaminada - mitadAguaContaminada2);
+                var mitadAguaContaminadaGuardada = (int)(aguaContaminada * 0.50f);
+                PlayerPrefs.SetFloat("aguaActual", aguaActual + mitadAguaContaminadaGuardada);
+                PlayerPrefs.SetFloat("aguaContaminadaActual", aguaContaminada - mitadAguaContaminadaGuardada);
 
                 var cambiosCiudadPotable = PlayerPrefs.GetInt("cambiosCiudadPotable");
                 var cambiosCiudadContaminada = PlayerPrefs.GetInt("cambiosCiudadContaminada");
 
-                PlayerPrefs.SetInt("cambiosCiudadPotable", cambiosCiudadPotable + (int)mitadAguaContaminada2);
-                PlayerPrefs.SetInt("cambiosCiudadContaminada", cambiosCiudadContaminada - (int)mitadAguaContaminada2);
+                PlayerPrefs.SetInt("cambiosCiudadPotable", cambiosCiudadPotable + mitadAguaContaminadaGuardada);
+                PlayerPrefs.SetInt("cambiosCiudadContaminada", cambiosCiudadContaminada - mitadAguaContaminadaGuardada);
             }
 
             canvasScript.ActualizarRecursosText();

@@ -101,7 +101,7 @@ public class Turnos : MonoBehaviour
     {
         return (potabScript.producePotab_AguaPotable * (potabScript.potabActuales + potabScript.potabSiguienteTurno) * recursosScript.multiplicadorPotable)
             + (casasScript.gastoCasa_AguaPotable * (casasScript.casasActuales + casasScript.casasSiguienteTurno)) +
-            (float)recursosScript.aguaPotableExtraSiguienteTurno;
+            recursosScript.aguaPotableExtraSiguienteTurno;
     }
     public void SumasTurno()
     {
@@ -114,7 +114,7 @@ public class Turnos : MonoBehaviour
         labScript.CalculoProduccion();
 
         recursosScript.dineroSiguienteTurno = fabricasScript.dineroSiguienteTurnoFabrica + potabScript.dineroSiguienteTurnoPotab + labScript.dineroSiguienteTurno;
-        recursosScript.aguaPotableSiguienteTurno = (potabScript.aguaPotableSiguienteTurnoPotab * recursosScript.multiplicadorPotable) + (float)casasScript.aguaPotabSiguienteTurnoCasa + (float)recursosScript.aguaPotableExtraSiguienteTurno;
+        recursosScript.aguaPotableSiguienteTurno = (potabScript.aguaPotableSiguienteTurnoPotab * recursosScript.multiplicadorPotable) + casasScript.aguaPotabSiguienteTurnoCasa + recursosScript.aguaPotableExtraSiguienteTurno;
         recursosScript.aguaSiguienteTurno = fabricasScript.aguaSiguienteTurnoFabrica + granjaScript.aguaSiguienteTurnoGranja + potabScript.aguaLimpiaSiguienteTurnoPotab + asentaminetosScript.limpiaSiguienteTurno;
         recursosScript.aguaContaminadaSiguienteTurno = fabricasScript.aguaContaminadaSiguienteTurno + granjaScript.aguaContaminadaSiguienteTurno + casasScript.aguaContaminadaSiguienteTurno + asentaminetosScript.contaminadaSiguienteTunro;
         recursosScript.comidaSiguienteTurno = granjaScript.comidaSiguienteTurnoGranja + casasScript.comidaSiguienteTurnoCasa;
