@@ -239,7 +239,7 @@ public partial class EscenaCiudad
         mejoras.particulasCompra = Objeto<ParticleSystem>("ParticulasCompra", ventana.transform);
 
         // Cada mejora: su botón y sus marcas (lista para comprar, completa, comprada).
-        for (int i = 0; i < 15; i++)
+        for (int i = 0; i < ranurasMejoras; i++)
         {
             var b = Boton("Mejora_" + i, ventana.transform, mejoras, "Mejora_" + i).transform;
             mejoras.iconoMejoras.Add(new Sprite("iconoMejora" + i));

@@ -125,11 +125,11 @@ public class Recursos : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        porcentajeAguaActual = ((0f + aguaActual) - 0f) / Mathf.Max(1f, (0f + aguaActual + aguaPotableActual + aguaContaminadaActual) - 0f);
+        porcentajeAguaActual = aguaActual / Mathf.Max(1f, aguaActual + aguaPotableActual + aguaContaminadaActual);
 
-        porcentajeAguaPotableActual = ((0f + aguaPotableActual) - 0f) / Mathf.Max(1f, (0f + aguaActual + aguaPotableActual + aguaContaminadaActual) - 0f);
+        porcentajeAguaPotableActual = aguaPotableActual / Mathf.Max(1f, aguaActual + aguaPotableActual + aguaContaminadaActual);
 
-        porcentajeAguaContaminadaActual = ((0f + aguaContaminadaActual) - 0f) / Mathf.Max(1f, (0f + aguaActual + aguaPotableActual + aguaContaminadaActual) - 0f);
+        porcentajeAguaContaminadaActual = aguaContaminadaActual / Mathf.Max(1f, aguaActual + aguaPotableActual + aguaContaminadaActual);
 
         if (poblacionActual > poblacionMaxima)                                                                            //EXCESO DE POBLACIÓN
         {
