@@ -325,13 +325,13 @@ public class Fabrica : Edificios
 
             if (objetivosScript.checkActivo(4))
             {
-                var tango = SingletonController<TutorialTooltipController>.Instance;
-                if (tango != null)
+                var tooltips = SingletonController<TutorialTooltipController>.Instance;
+                if (tooltips != null)
                 {
-                    tango.SetSpriteOnTarget("Cobro_Recursos", particula.sp);
+                    tooltips.SetSpriteOnTarget("Cobro_Recursos", particula.sp);
 
-                    tango.Show("Cobro_Recursos", 0f);
-                    tango.Show("Area_Residencias", 0f);
+                    tooltips.Show("Cobro_Recursos", 0f);
+                    tooltips.Show("Area_Residencias", 0f);
                 }
             }
                 

@@ -366,8 +366,6 @@ public class EventosControlador : MonoBehaviour
                     continue;
                 }
 
-                var segmento = evento.condicion.segmentoValor;
-
                 //Check activadores
                 if (evento.condicion.activadores != null)
                 {
@@ -454,7 +452,7 @@ public class EventosControlador : MonoBehaviour
         switch (comparador)
         {
             case ComparadorTipo.Igual:
-                return Mathf.FloorToInt(valorActual) == (int)valor2; //8 podria ser 7,5
+                return Mathf.FloorToInt(valorActual) == valor2; //8 podria ser 7,5
 
             case ComparadorTipo.Menor:
                 return valorActual < valor2;

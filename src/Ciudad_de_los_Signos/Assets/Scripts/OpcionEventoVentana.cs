@@ -32,9 +32,9 @@ public class OpcionEventoVentana : MonoBehaviour
         _evento = evento;
         _opcion = opcion;
         _onClick = onClick;
-        var textKey = Idiomas.keysJSON.HasKey(opcion.descripcion) ? (string)Idiomas.keysJSON[opcion.descripcion] : opcion.descripcion;
-        textKey = EventosUtils.ReemplazarParametros(evento, textKey);
-        text.text = textKey;
+        var texto = Idiomas.keysJSON.HasKey(opcion.descripcion) ? (string)Idiomas.keysJSON[opcion.descripcion] : opcion.descripcion;
+        texto = EventosUtils.ReemplazarParametros(evento, texto);
+        text.text = texto;
         recompensaText.text = GetTextoRecompensa();
         opcion.textoRecompensa = GetTextoRecompensa();
     }
