@@ -125,11 +125,12 @@ public class Recursos : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        porcentajeAguaActual = aguaActual / Mathf.Max(1f, aguaActual + aguaPotableActual + aguaContaminadaActual);
+        float aguaTotal = Mathf.Max(1f, aguaActual + aguaPotableActual + aguaContaminadaActual);
+        porcentajeAguaActual = aguaActual / aguaTotal;
 
-        porcentajeAguaPotableActual = aguaPotableActual / Mathf.Max(1f, aguaActual + aguaPotableActual + aguaContaminadaActual);
+        porcentajeAguaPotableActual = aguaPotableActual / aguaTotal;
 
-        porcentajeAguaContaminadaActual = aguaContaminadaActual / Mathf.Max(1f, aguaActual + aguaPotableActual + aguaContaminadaActual);
+        porcentajeAguaContaminadaActual = aguaContaminadaActual / aguaTotal;
 
         if (poblacionActual > poblacionMaxima)                                                                            //EXCESO DE POBLACIÓN
         {
